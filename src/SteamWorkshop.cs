@@ -1,0 +1,57 @@
+using Steamworks;
+using UnityEngine;
+
+/// <summary>
+/// Holds the workshop item call result. Start asks Steam to create one community item for this app.
+/// </summary>
+public class SteamWorkshop : MonoBehaviour
+{
+    // Singleton
+    private static SteamWorkshop instance;
+    public static SteamWorkshop Instance { get { return instance; } }
+
+    // Local data
+    private CGameID gameID;
+
+    // Handlers
+    protected CallResult<CreateItemResult_t> itemCreatedResult;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void OnEnable()
+    {
+        CheckForInitialization();
+    }
+
+    private void CheckForInitialization()
+    {
+        if (!SteamManager.Initialized)
+        {
+            gameID = new CGameID(SteamUtils.GetAppID());
+            InitializeCallbacks();
+        }
+    }
+
+    private void InitializeCallbacks()
+    {
+        itemCreatedResult = CallResult<CreateItemResult_t>.Create(OnItemCreated);
+    }
+
+    private void OnItemCreated(CreateItemResult_t pCallback, bool bIOFailure)
+    {
+
+    }
+
+    void Start()
+    {
+        // gameID must be set in OnEnable first, because AppID() is read from it here.
+        SteamUGC.CreateItem(gameID.AppID(), EWorkshopFileType.k_EWorkshopFileTypeCommunity);
+    }
+
+    void Update()
+    {
+    }
+}
