@@ -43,7 +43,7 @@ public class Credits_C : MonoBehaviour
 		string lang = "EN";
 		// With Steam running on desktop, Steam's language wins; otherwise the system language, or
 		// the forced test language, is used.
-		if(Overlord.Instance.target == Target.TARGET_DESKTOP && SteamManager.Initialized)
+		if(Overlord.Instance.target == TargetType.Steam && SteamManager.Initialized)
 		{
 			lang = Translations.GetCurrentLanguageCodeFromSteam();
 		}

@@ -28,7 +28,7 @@ public class SteamWorkshop : MonoBehaviour
 
     private void CheckForInitialization()
     {
-        if (!SteamManager.Initialized)
+        if (SteamManager.Initialized)
         {
             gameID = new CGameID(SteamUtils.GetAppID());
             InitializeCallbacks();

@@ -27,7 +27,7 @@ public class TranslatedText : MonoBehaviour {
 		string lang = "EN";
 
 		//Check if we're under Steam
-		if(Overlord.Instance.target == Overlord.Target.Steam && SteamManager.Initialized) {
+		if(Overlord.Instance.target == TargetType.Steam && SteamManager.Initialized) {
 			lang = Translations.GetCurrentLanguageCodeFromSteam();
 		} else {
 			SystemLanguage language;

@@ -22,7 +22,7 @@ public static class Translations {
 	{
 		TextDetails.Initialize ();
 
-		if (Overlord.Instance.target == Overlord.Target.Steam && SteamManager.Initialized) {
+		if (Overlord.Instance.target == TargetType.Steam && SteamManager.Initialized) {
 			steamLanguageHash = new Dictionary<string, string>();
 			// Keys are the language names returned by SteamApps.GetCurrentGameLanguage.
 			steamLanguageHash.Add("brazilian", "PRT");
@@ -52,7 +52,7 @@ public static class Translations {
 	}
 
 	public static string GetTextByID(string ID) {
-		if (Overlord.Instance.target == Overlord.Target.Steam && SteamManager.Initialized) {
+		if (Overlord.Instance.target == TargetType.Steam && SteamManager.Initialized) {
 			return GetTextByID (ID, SteamApps.GetCurrentGameLanguage ());
 		}
 

@@ -70,14 +70,15 @@ namespace Controller
 
 	void Check_For_Input ()
 	{
-		// Touch devices read only the on-screen pad. Desktop reads the gamepad buttons and the
-		// axes, and only those paths record into the level file.
+		// Touch devices read only the on-screen pad. Desktop reads the keyboard, the gamepad buttons
+		// and the axes; only the gamepad paths record into the level file.
 		if (!Overlord.Instance.isDesktop)
 		{
 			CheckForDPadInput();
 		}
 		else 
 		{
+			Check_For_Keyboard_Input();
 			CheckForJoystickInput();
 			CheckForAxisInput();
 		}
@@ -464,10 +465,8 @@ namespace Controller
 		{
 			return;
 		}
+		// Enemy events go to customEditorPath, beside the patterns and toggles.
 		string path = Overlord.Instance.customEditorPath;
-		// Enemy events and the reset always go to the relative "Levels/" folder, while patterns
-		// and toggles go to customEditorPath.
-		path = "Levels/";
 		float spawnOffsetFactor = 20f;
 		if (Game_C.Instance != null)
 		{
@@ -512,7 +511,6 @@ namespace Controller
 			return;
 		}
 		string path = Overlord.Instance.customEditorPath;
-		path = "Levels/";
 		// Escape empties the recording file before returning to the menu, so each recording
 		// session starts from an empty file.
 		File.WriteAllText(path + "/autolevel.json", string.Empty);

@@ -21,6 +21,8 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
+        /// <summary>Every live object, in creation order.</summary>
+        public static IReadOnlyList<GameObject> Objects => objects;
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly List<AsyncOperation> pendingLoads = new List<AsyncOperation>();

@@ -47,17 +47,16 @@ namespace UnityEngine
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         HashSet<string> triggers = new HashSet<string>();
         public float speed = 1f;
-        public Action<string> onTrigger;
+        public Action<Animator, string> onTrigger;
 
         internal override void ResetForClone(GameObject g)
         {
             base.ResetForClone(g);
             parameters = new Dictionary<string, object>(parameters);
             triggers = new HashSet<string>(triggers);
-            onTrigger = null;
         }
 
-        public void SetTrigger(string name) { triggers.Add(name); onTrigger?.Invoke(name); }
+        public void SetTrigger(string name) { triggers.Add(name); onTrigger?.Invoke(this, name); }
         public void ResetTrigger(string name) => triggers.Remove(name);
         public bool IsTriggerSet(string name) => triggers.Contains(name);
         public void SetInteger(string name, int v) => parameters[name] = v;

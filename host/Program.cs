@@ -1,0 +1,122 @@
+// The start: runs the game from Splash on the engine stand-in, driven by timed commands from a file or standard input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    const string Usage = @"usage: dotnet run --project host -- [options]
+  --mobile             play as the phone build (touch pad, no Steam); the default is the desktop build
+  --no-steam           desktop without the Steam client running
+  --language NAME      the system language (English, Spanish, French, German, ...)
+  --steam-language L   Steam's game language (english, spanish, schinese, ...)
+  --persona NAME       the Steam user's name
+  --data DIR           where the save and the settings are kept (default ./game-data)
+  --script FILE        read the commands from FILE instead of standard input
+  --workshop-example   run the Steam workshop example and stop
+Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS after the previous command:
+  key NAME   press a key by its KeyCode name (LeftArrow, W, Space, Escape, Alpha1, P, ...)
+  stick X Y  hold the gamepad stick at X,Y (-1..1); 'stick 0 0' lets it go
+  tap PAD    tap the touch pad's W, A, S or D button (mobile)
+  print      print the scene, the texts shown and the sprites shown
+  quit       stop";
+
+    public static int Main(string[] args)
+    {
+        bool steam = true, workshop = false;
+        string script = null;
+        Engine.DataPath = Path.GetFullPath("game-data");
+        for (int i = 0; i < args.Length; i++)
+        {
+            switch (args[i])
+            {
+                case "--mobile": Scenes.IsDesktop = false; steam = false; Engine.Platform = RuntimePlatform.Android; break;
+                case "--no-steam": steam = false; break;
+                case "--language": Engine.Language = Enum.Parse<SystemLanguage>(args[++i], true); break;
+                case "--steam-language": SteamStandIn.GameLanguage = args[++i]; break;
+                case "--persona": SteamStandIn.PersonaName = args[++i]; break;
+                case "--data": Engine.DataPath = Path.GetFullPath(args[++i]); break;
+                case "--script": script = args[++i]; break;
+                case "--workshop-example": workshop = true; break;
+                default: Console.Error.WriteLine(Usage); return 2;
+            }
+        }
+        SteamStandIn.Running = steam;
+        if (workshop) return WorkshopExample.Run();
+
+        TextReader input = script == null ? Console.In : new StreamReader(script);
+        Play(ReadCommands(input));
+        return 0;
+    }
+
+    public static List<(double at, string[] words)> ReadCommands(TextReader input)
+    {
+        var commands = new List<(double, string[])>();
+        double last = 0;
+        string line;
+        while ((line = input.ReadLine()) != null)
+        {
+            string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length < 2 || words[0].StartsWith("#")) continue;
+            double t = double.Parse(words[0].TrimStart('+'), CultureInfo.InvariantCulture);
+            last = words[0].StartsWith("+") ? last + t : t;
+            commands.Add((last, words.Skip(1).ToArray()));
+        }
+        return commands;
+    }
+
+    /// <summary>Starts at Splash and runs the frames, carrying out each command on its frame.</summary>
+    public static void Play(List<(double at, string[] words)> commands)
+    {
+        Scenes.Register();
+        Engine.LoadScene("Splash");
+        foreach (var (at, words) in commands.OrderBy(c => c.at))
+        {
+            while (Engine.RealTime + Engine.FrameTime / 2 < at && !Engine.QuitRequested) Engine.Step();
+            if (Engine.QuitRequested || !Execute(words)) break;
+        }
+    }
+
+    static bool Execute(string[] w)
+    {
+        switch (w[0])
+        {
+            case "key": Engine.PressKey(Enum.Parse<KeyCode>(w[1], true)); break;
+            case "stick":
+                Engine.SetAxis("Horizontal", float.Parse(w[1], CultureInfo.InvariantCulture));
+                Engine.SetAxis("Vertical", float.Parse(w[2], CultureInfo.InvariantCulture));
+                break;
+            case "tap":
+                GameObject pad = GameObject.FindGameObjectsWithTag(w[1].ToUpperInvariant()).FirstOrDefault(g => g.layer == LayerMask.NameToLayer("dpad"));
+                if (pad == null || Camera.main == null) { Debug.Log("no touch pad button " + w[1] + " on screen"); break; }
+                Engine.Tap(Camera.main.WorldToScreenPoint(pad.transform.position));
+                break;
+            case "print": Print(); break;
+            case "quit": return false;
+            default: Debug.Log("unknown command: " + string.Join(" ", w)); break;
+        }
+        return true;
+    }
+
+    /// <summary>The screen as a player would see it: the scene, the texts shown and the sprites shown.</summary>
+    public static string Screen()
+    {
+        var lines = new List<string> { "scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name };
+        foreach (GameObject g in Engine.Objects.ToList())
+        {
+            if (!g.activeInHierarchy) continue;
+            foreach (Text t in g.GetComponents<Text>())
+                if (t.enabled && t.color.a > 0.01f && !string.IsNullOrEmpty(t.text)) lines.Add("  text " + g.name + ": " + t.text.Replace("\n", " / "));
+            foreach (SpriteRenderer r in g.GetComponents<SpriteRenderer>())
+                if (r.enabled && r.color.a > 0.01f && r.sprite != null) lines.Add("  sprite " + g.name + ": " + r.sprite.name);
+        }
+        return string.Join("\n", lines);
+    }
+
+    static void Print() => Debug.Log(Screen());
+}
