@@ -403,7 +403,7 @@ public static class Scenes
         {
             var arrow = Obj(name, events.goArrows.transform, x, 0);
             Rend(arrow, "spr_arrow_" + name.ToLower());
-            Box(arrow, "Arrow", 6, false);
+            Box(arrow, "Arrow", 6);
             Label(name + " Text", arrow.transform, name.ToLower());
         }
         var menuLabel = Label("Menu Label", ui, "menu", false);

@@ -110,6 +110,10 @@ namespace Controller
 
             Initialize();
 
+            // A new run of retries in a row starts each time the level is entered.
+            Overlord.Instance.levelBeingPlayed = Overlord.Instance.currentLevel;
+            Overlord.Instance.numberOfTimesBeingPlayed = 0;
+
             AudioListener.volume = PlayerPrefs.GetFloat("volume", 1f);
 
             if (Overlord.Instance.inRecorder) // recorder changes
@@ -405,10 +409,11 @@ namespace Controller
 
             yield return new WaitForSeconds(2.5f);
 
-            // Both streaks are cleared so the rank for the real level does not count combos from
-            // the first phase.
+            // Both streaks and the timer are cleared so the real level runs its own 64.1 s and its
+            // rank does not count combos from the first phase.
             currentStreak = 0;
             biggestStreak = 0;
+            timer = 0f;
             GUI_C.Instance.streakNumberLabel.text = "x" + currentStreak;
 
             GUI_C.Instance.FadeTimer(1f, 0.3f);
@@ -695,8 +700,29 @@ namespace Controller
 
         public void RestartLevel()
         {
+            CountRetryInARow();
             Event_C.Instance.OnGameRestart();
             SFX_C.Instance.SetVolume(0f);
+        }
+
+        /// <summary>
+        /// A restart of the same level after a loss is one more retry in a row. The save keeps the
+        /// longest run, and 64 in a row earns the achievement.
+        /// </summary>
+        private void CountRetryInARow()
+        {
+            Overlord.Instance.numberOfTimesBeingPlayed++;
+
+            if (Overlord.Instance.numberOfTimesBeingPlayed > SaveLoad.Instance.gameData.maximumRetryTimesInARow)
+            {
+                SaveLoad.Instance.gameData.maximumRetryTimesInARow = Overlord.Instance.numberOfTimesBeingPlayed;
+                SaveLoad.Instance.Save();
+            }
+
+            if (Overlord.Instance.numberOfTimesBeingPlayed >= 64 && SteamStatsAchievements.Instance != null)
+            {
+                SteamStatsAchievements.Instance.AwardAchievement(AchievementID.ACH_RETRY_LEVEL_64_TIMES);
+            }
         }
 
         public void RestartValues()
