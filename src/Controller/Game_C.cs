@@ -376,9 +376,9 @@ namespace Controller
                     timer = 64.1F;
 
                     // On the first run of level 3, reaching 64.1 seconds is only the end of a
-                    // first phase. The flag is saved and a fake win resets the streaks, but hasWon
-                    // is never set. The level then continues as the real level from the next
-                    // restart.
+                    // first phase. The flag is saved and a fake win resets the streaks and the
+                    // timer, but hasWon is never set. The level then goes on as the real level,
+                    // and restarts begin there.
                     if (Overlord.Instance.currentLevel == 3 && !Overlord.Instance.hasCompletedThirdLevelFirstPhase &&
                         !Overlord.Instance.isCustomLevel)
                     {

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Controller;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Runs the game from its first scene, as the host does, on a fresh data folder and home.</summary>
+public sealed class Play
+{
+    public readonly List<string> Log = new List<string>();
+    public readonly string Data, Home;
+
+    public Play(bool desktop = true, bool steam = true, string data = null, SystemLanguage language = SystemLanguage.English)
+    {
+        string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Data = data ?? Path.Combine(root, "data");
+        Home = Path.Combine(root, "home");
+        Directory.CreateDirectory(Path.Combine(Home, "Documents"));
+        Environment.SetEnvironmentVariable("HOME", Home);
+        Engine.DataPath = Data;
+        Engine.Reset();
+        SteamStandIn.Reset();
+        SteamStandIn.Running = steam;
+        Engine.Output = Log.Add;
+        Engine.Language = language;
+        Engine.Platform = desktop ? RuntimePlatform.LinuxPlayer : RuntimePlatform.Android;
+        Scenes.IsDesktop = desktop;
+        Scenes.Register();
+        Engine.LoadScene("Splash");
+    }
+
+    public string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+    public string Screen => Program.Screen();
+
+    public void Run(float seconds) => Engine.Run(seconds);
+
+    public void RunUntil(Func<bool> done, float maxSeconds, Action eachFrame = null)
+    {
+        double end = Engine.RealTime + maxSeconds;
+        while (!done())
+        {
+            Assert.True(Engine.RealTime < end, "timed out; last lines:\n" + string.Join("\n", Log.TakeLast(15)));
+            eachFrame?.Invoke();
+            Engine.Step();
+        }
+    }
+
+    public void WaitForScene(string name, float maxSeconds = 10) => RunUntil(() => Scene == name, maxSeconds);
+
+    public void Key(KeyCode key, float after = 0.1f) { Engine.PressKey(key); Run(after); }
+
+    /// <summary>From the title screen, any key: the game (tutorial) or the menu.</summary>
+    public void ToTitleAndPress(string expected)
+    {
+        WaitForScene("Title Screen");
+        Key(KeyCode.Space);
+        WaitForScene(expected);
+    }
+
+    /// <summary>Menu: move to a screen with the arrow keys and shoot up to open it.</summary>
+    public void OpenFromMenu(int screen, string expected)
+    {
+        Run(0.3f);
+        while (Menu_C.Instance.currentScreen != screen)
+            Key(Menu_C.Instance.currentScreen < screen ? KeyCode.RightArrow : KeyCode.LeftArrow, 0.4f);
+        Key(KeyCode.UpArrow);
+        WaitForScene(expected);
+    }
+
+    static readonly Dictionary<Enums.Direction, KeyCode[]> keys = new Dictionary<Enums.Direction, KeyCode[]>
+    {
+        { Enums.Direction.Left, new[] { KeyCode.LeftArrow } }, { Enums.Direction.Up, new[] { KeyCode.UpArrow } },
+        { Enums.Direction.Right, new[] { KeyCode.RightArrow } }, { Enums.Direction.Down, new[] { KeyCode.DownArrow } },
+        { Enums.Direction.LeftUp, new[] { KeyCode.A, KeyCode.W } }, { Enums.Direction.UpRight, new[] { KeyCode.D, KeyCode.W } },
+        { Enums.Direction.RightDown, new[] { KeyCode.S, KeyCode.D } }, { Enums.Direction.DownLeft, new[] { KeyCode.A, KeyCode.S } },
+    };
+
+    /// <summary>A player who presses the key of each bad guy that comes close, and never shoots at a good guy.</summary>
+    public void ShootEnemies()
+    {
+        foreach (Mover.Model m in Engine.Objects.SelectMany(g => g.GetComponents<Mover.Model>()).ToList())
+        {
+            if (m.state != Enums.MoverState.OnScene || m.isDead || m.type != Enums.MoverType.Enemy) continue;
+            if (Vector2.Distance(m.transform.position, Vector2.zero) > 9) continue;
+            foreach (KeyCode k in keys[m.direction]) Engine.PressKey(k);
+            return;
+        }
+    }
+}
