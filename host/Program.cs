@@ -112,10 +112,20 @@ Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS a
             if (!g.activeInHierarchy) continue;
             foreach (Text t in g.GetComponents<Text>())
                 if (t.enabled && t.color.a > 0.01f && !string.IsNullOrEmpty(t.text)) lines.Add("  text " + g.name + ": " + t.text.Replace("\n", " / "));
+            foreach (Image i in g.GetComponents<Image>())
+                if (i.enabled && i.color.a > 0.01f && i.sprite != null) lines.Add("  image " + g.name + ": " + i.sprite.name);
             foreach (SpriteRenderer r in g.GetComponents<SpriteRenderer>())
-                if (r.enabled && r.color.a > 0.01f && r.sprite != null) lines.Add("  sprite " + g.name + ": " + r.sprite.name);
+                if (r.enabled && r.color.a > 0.01f && r.sprite != null && InView(g.transform.position)) lines.Add("  sprite " + g.name + ": " + r.sprite.name);
         }
         return string.Join("\n", lines);
+    }
+
+    static bool InView(Vector3 p)
+    {
+        Camera cam = Camera.main;
+        if (cam == null) return true;
+        Vector3 s = cam.WorldToScreenPoint(p);
+        return s.x >= 0 && s.x <= UnityEngine.Screen.width && s.y >= 0 && s.y <= UnityEngine.Screen.height;
     }
 
     static void Print() => Debug.Log(Screen());
