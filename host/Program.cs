@@ -10,20 +10,18 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    const string Usage = @"usage: dotnet run --project host -- [options]
+    const string Usage = @"usage: dotnet run --project host -- [options] [script]
   --mobile             play as the phone build (touch pad, no Steam); the default is the desktop build
   --no-steam           desktop without the Steam client running
-  --language NAME      the system language (English, Spanish, French, German, ...)
-  --steam-language L   Steam's game language (english, spanish, schinese, ...)
-  --persona NAME       the Steam user's name
+  --language NAME      the system language and Steam's game language (English, Spanish, French, Chinese, ...)
   --data DIR           where the save and the settings are kept (default ./game-data)
-  --script FILE        read the commands from FILE instead of standard input
   --workshop-example   run the Steam workshop example and stop
+The commands come from the script file, or standard input without one.
 Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS after the previous command:
   key NAME   press a key by its KeyCode name (LeftArrow, W, Space, Escape, Alpha1, P, ...)
   stick X Y  hold the gamepad stick at X,Y (-1..1); 'stick 0 0' lets it go
   tap PAD    tap the touch pad's W, A, S or D button (mobile)
-  print      print the scene, the texts shown and the sprites shown
+  screen     print the scene, the texts shown and the sprites shown
   quit       stop";
 
     public static int Main(string[] args)
@@ -37,13 +35,16 @@ Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS a
             {
                 case "--mobile": Scenes.IsDesktop = false; steam = false; Engine.Platform = RuntimePlatform.Android; break;
                 case "--no-steam": steam = false; break;
-                case "--language": Engine.Language = Enum.Parse<SystemLanguage>(args[++i], true); break;
-                case "--steam-language": SteamStandIn.GameLanguage = args[++i]; break;
-                case "--persona": SteamStandIn.PersonaName = args[++i]; break;
+                case "--language":
+                    Engine.Language = Enum.Parse<SystemLanguage>(args[++i], true);
+                    SteamStandIn.GameLanguage = SteamLanguage(Engine.Language);
+                    break;
                 case "--data": Engine.DataPath = Path.GetFullPath(args[++i]); break;
-                case "--script": script = args[++i]; break;
                 case "--workshop-example": workshop = true; break;
-                default: Console.Error.WriteLine(Usage); return 2;
+                default:
+                    if (args[i].StartsWith("-") || script != null) { Console.Error.WriteLine(Usage); return 2; }
+                    script = args[i];
+                    break;
             }
         }
         SteamStandIn.Running = steam;
@@ -52,6 +53,18 @@ Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS a
         TextReader input = script == null ? Console.In : new StreamReader(script);
         Play(ReadCommands(input));
         return 0;
+    }
+
+    /// <summary>Steam's name for a language: its English name in lower case, but for Chinese and Portuguese.</summary>
+    static string SteamLanguage(SystemLanguage language)
+    {
+        switch (language)
+        {
+            case SystemLanguage.Chinese: case SystemLanguage.ChineseSimplified: return "schinese";
+            case SystemLanguage.ChineseTraditional: return "tchinese";
+            case SystemLanguage.Portuguese: return "brazilian";
+            default: return language.ToString().ToLowerInvariant();
+        }
     }
 
     public static List<(double at, string[] words)> ReadCommands(TextReader input)
@@ -96,7 +109,7 @@ Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS a
                 if (pad == null || Camera.main == null) { Debug.Log("no touch pad button " + w[1] + " on screen"); break; }
                 Engine.Tap(Camera.main.WorldToScreenPoint(pad.transform.position));
                 break;
-            case "print": Print(); break;
+            case "screen": Debug.Log(Screen()); break;
             case "quit": return false;
             default: Debug.Log("unknown command: " + string.Join(" ", w)); break;
         }
@@ -127,6 +140,4 @@ Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS a
         Vector3 s = cam.WorldToScreenPoint(p);
         return s.x >= 0 && s.x <= UnityEngine.Screen.width && s.y >= 0 && s.y <= UnityEngine.Screen.height;
     }
-
-    static void Print() => Debug.Log(Screen());
 }

@@ -50,6 +50,7 @@ namespace Controller
             {
                 streakLabel.text = string.Empty;
                 streakNumberLabel.text = "REC";
+                streakNumberLabel.enabled = true;
             }
         }
 
