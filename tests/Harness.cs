@@ -15,7 +15,7 @@ public sealed class Play
     public readonly List<string> Log = new List<string>();
     public readonly string Data, Home;
 
-    public Play(bool desktop = true, bool steam = true, string data = null, SystemLanguage language = SystemLanguage.English)
+    public Play(bool desktop = true, bool? steam = null, string data = null, SystemLanguage language = SystemLanguage.English)
     {
         string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Data = data ?? Path.Combine(root, "data");
@@ -25,7 +25,7 @@ public sealed class Play
         Engine.DataPath = Data;
         Engine.Reset();
         SteamStandIn.Reset();
-        SteamStandIn.Running = steam;
+        SteamStandIn.Running = steam ?? desktop;
         Engine.Output = Log.Add;
         Engine.Language = language;
         Engine.Platform = desktop ? RuntimePlatform.LinuxPlayer : RuntimePlatform.Android;
@@ -66,9 +66,9 @@ public sealed class Play
     public void OpenFromMenu(int screen, string expected)
     {
         Run(0.3f);
-        while (Menu_C.Instance.currentScreen != screen)
-            Key(Menu_C.Instance.currentScreen < screen ? KeyCode.RightArrow : KeyCode.LeftArrow, 0.4f);
-        Key(KeyCode.UpArrow);
+        for (int i = 0; i < 12 && Menu_C.Instance.currentScreen != screen; i++)
+            Shoot(Menu_C.Instance.currentScreen < screen ? "D" : "A", 0.4f);
+        Shoot("W");
         WaitForScene(expected);
     }
 
@@ -80,14 +80,51 @@ public sealed class Play
         { Enums.Direction.RightDown, new[] { KeyCode.S, KeyCode.D } }, { Enums.Direction.DownLeft, new[] { KeyCode.A, KeyCode.S } },
     };
 
-    /// <summary>A player who presses the key of each bad guy that comes close, and never shoots at a good guy.</summary>
+    float lastDiagonal = -1;
+
+    /// <summary>A straight shot (W, A, S or D): the key on desktop, the touch pad on mobile.</summary>
+    public void Shoot(string pad, float after = 0.1f)
+    {
+        if (Overlord.Instance.isDesktop) Engine.PressKey(Enum.Parse<KeyCode>(pad)); else Tap(pad);
+        Run(after);
+    }
+
+    /// <summary>Taps the touch pad's button (W, A, S or D) where the camera shows it.</summary>
+    public static void Tap(string pad)
+    {
+        GameObject button = GameObject.FindGameObjectsWithTag(pad).First(g => g.layer == LayerMask.NameToLayer("dpad"));
+        Engine.Tap(Camera.main.WorldToScreenPoint(button.transform.position));
+    }
+
+    static Mover.Model[] Movers() => Engine.Objects.SelectMany(g => g.GetComponents<Mover.Model>())
+        .Where(m => m.state == Enums.MoverState.OnScene && !m.isDead).OrderBy(m => m.transform.position.magnitude).ToArray();
+
+    /// <summary>
+    /// A player who shoots each bad guy with nobody nearer in its lane, and never a good guy. Two diagonals are
+    /// 0.13 s apart, so a key of the last pair doesn't pair again.
+    /// </summary>
     public void ShootEnemies()
+    {
+        if (!Overlord.Instance.isDesktop) { TapEnemies(); return; }
+        Mover.Model[] movers = Movers();
+        foreach (Mover.Model m in movers)
+        {
+            if (m.type != Enums.MoverType.Enemy || movers.TakeWhile(n => n != m).Any(n => n.direction == m.direction)) continue;
+            KeyCode[] press = keys[m.direction];
+            if (press.Length == 2 && Time.unscaledTime - lastDiagonal < 0.13f) return;
+            if (press.Length == 2) lastDiagonal = Time.unscaledTime;
+            foreach (KeyCode k in press) Engine.PressKey(k);
+            return;
+        }
+    }
+
+    void TapEnemies()
     {
         foreach (Mover.Model m in Engine.Objects.SelectMany(g => g.GetComponents<Mover.Model>()).ToList())
         {
             if (m.state != Enums.MoverState.OnScene || m.isDead || m.type != Enums.MoverType.Enemy) continue;
             if (Vector2.Distance(m.transform.position, Vector2.zero) > 9) continue;
-            foreach (KeyCode k in keys[m.direction]) Engine.PressKey(k);
+            Tap("AWDS".Substring((int)m.direction, 1));
             return;
         }
     }

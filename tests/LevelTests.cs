@@ -72,3 +72,79 @@ public class LevelTests
         play.WaitForScene("Menu Screen");
     }
 }
+
+public class LevelPhaseTests
+{
+    static Play AtMenu(bool desktop = true)
+    {
+        var play = new Play(desktop);
+        play.WaitForScene("Title Screen");
+        SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
+        play.ToTitleAndPress("Menu Screen");
+        return play;
+    }
+
+    [Fact]
+    public void LevelThreesFirstPhaseEndsInAFalseWinAndTheNextTryStartsAtPatternThree()
+    {
+        var play = AtMenu();
+        play.OpenFromMenu(3, "Game Screen");
+        bool rotated = false;
+        play.RunUntil(() => Overlord.Instance.hasCompletedThirdLevelFirstPhase, 70, () => { play.ShootEnemies(); rotated |= Game_C.Instance.areWallsRotated; });
+        Assert.True(rotated);
+        Assert.False(Game_C.Instance.hasLost);
+        Assert.True(SaveLoad.Instance.gameData.hasCompletedThirdLevelFirstPhaseAtLeastOnce);
+        play.Run(3);
+        Assert.False(Game_C.Instance.hasWon);
+        Assert.True(Game_C.Instance.canCount);
+        Assert.True(Game_C.Instance.timer < 1, "timer " + Game_C.Instance.timer);
+        Assert.Equal(0, Game_C.Instance.biggestStreak);
+
+        play.RunUntil(() => Game_C.Instance.hasLost, 30);
+        play.Run(1.5f);
+        play.Key(KeyCode.RightArrow, 0.5f);
+        Assert.Equal(3, Game_C.Instance.pattern_spawner.pattern_to_spawn);
+        Assert.InRange(Game_C.Instance.compAudio.time, 67.3f, 68f);
+    }
+
+    [Fact]
+    public void LevelFivesWinPlaysTheEndingWithTheAutomaticShootersAndOpensTheCredits()
+    {
+        var play = AtMenu();
+        play.OpenFromMenu(5, "Game Screen");
+        play.RunUntil(() => Game_C.Instance.hasWon, 70, play.ShootEnemies);
+        play.RunUntil(() => Game_C.Instance.inCinematic, 15);
+        var shooters = Game_C.Instance.goAutomaticShooterContainers;
+        Assert.True(shooters.activeInHierarchy);
+        play.Run(5);
+        Assert.Contains(shooters.GetComponentsInChildren<AutomaticPlayer>(), p => p.transform.eulerAngles.z != 0 || p.transform.position != p.transform.localPosition);
+        Assert.Contains(play.Log, l => l.Contains("ACH_COMPLETED_LEVEL_5"));
+        play.WaitForScene("Credits", 20);
+    }
+
+    [Fact]
+    public void EndlessLapsItsSongAndAtTheEndUploadsTimeAndStreakAndEarnsThe64SecondAchievement()
+    {
+        var play = AtMenu();
+        play.OpenFromMenu(6, "Game Screen");
+        play.RunUntil(() => Game_C.Instance.numLaps >= 1, 75, play.ShootEnemies);
+        Assert.False(Game_C.Instance.hasLost);
+        Assert.True(Game_C.Instance.timer > 64.1f);
+        play.RunUntil(() => Game_C.Instance.hasLost, 20);
+        play.Run(1);
+        Assert.True(Steamworks.SteamUserStats.GetAchievement("ACH_ENDLESS_MODE_64_SECONDS", out bool achieved) && achieved);
+        Assert.Contains(play.Log, l => l.Contains("Score uploaded " + (int)(float.Parse(Game_C.Instance.timer.ToString("0.0")) * 1000)));
+        Assert.Contains(play.Log, l => l.Contains("Streak uploaded " + Game_C.Instance.biggestStreak));
+    }
+
+    [Fact]
+    public void OnMobileTheTouchPadPlaysAndTheSaveCountsTheBadAndGoodGuys()
+    {
+        var play = AtMenu(desktop: false);
+        Assert.False(SteamManager.Initialized);
+        play.OpenFromMenu(2, "Game Screen");
+        play.RunUntil(() => Game_C.Instance.hasWon, 70, play.ShootEnemies);
+        Assert.True(SaveLoad.Instance.GetBadGuysKilled() >= 60);
+        Assert.True(SaveLoad.Instance.GetGoodGuysSaved() >= 10);
+    }
+}
