@@ -55,8 +55,8 @@ public static class Scenes
         {
             var tt = g.AddComponent<TranslatedText>();
             tt.ID = id;
-            tt.fontSizeDesktop = 48;
-            tt.fontSizeMobile = 42;
+            tt.fontSizeDesktop = 40;
+            tt.fontSizeMobile = 36;
         }
         return t;
     }
