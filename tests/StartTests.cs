@@ -34,4 +34,34 @@ public class StartTests
         Assert.NotNull(Overlord.Instance);
         Assert.Contains(play.Log, l => l.EndsWith("] Player"));
     }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void EverySceneOpensWithoutAnExceptionAndShowsItsLabels(bool desktop)
+    {
+        var play = new Play(desktop);
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(play.Home, "Documents", "selnovan", "64.0", "levels"));
+        play.WaitForScene("Title Screen");
+        SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
+        play.ToTitleAndPress("Menu Screen");
+        if (desktop)
+        {
+            play.OpenFromMenu(7, "Custom Levels Screen");
+            play.Run(0.5f);
+            Assert.Contains("text Level Name: tutorial", play.Screen);
+            play.Shoot("S");
+            play.WaitForScene("Menu Screen");
+        }
+        play.OpenFromMenu(desktop ? 8 : 7, "Credits");
+        play.Run(2);
+        Assert.Contains("text Credits Text:", play.Screen);
+        if (desktop) play.Key(KeyCode.Space); else Engine.Tap(Vector2.zero);
+        play.Run(0.1f);
+        play.WaitForScene("Menu Screen");
+        play.OpenFromMenu(2, "Game Screen");
+        play.Run(1);
+        Assert.True(play.Screen.Contains("text Screen Timer: 0"), play.Screen + string.Join("\n", play.Log.TakeLast(10)));
+        Assert.DoesNotContain(play.Log, l => l.Contains("Exception"));
+    }
 }
