@@ -252,7 +252,7 @@ public static class Scenes
         menu.goLevelLabelUnits = Obj("Level Label Units", menu.goLevelLabel.transform, 5, 0); Rend(menu.goLevelLabelUnits);
         menu.goDone = Obj("Done", null, 0, -12); Rend(menu.goDone);
         menu.sprDoneC = Spr("spr_done_c"); menu.sprDoneB = Spr("spr_done_b"); menu.sprDoneA = Spr("spr_done_a"); menu.sprDoneAPlus = Spr("spr_done_a_plus");
-        menu.goNope = Obj("Nope"); Rend(menu.goNope, "spr_nope");
+        menu.goNope = Obj("Nope", null, 0, 0, false); Rend(menu.goNope, "spr_nope");
         menu.goComingSoon = Label("Coming Soon", null, "comingsoon").gameObject; menu.goComingSoon.SetActive(false);
         menu.textTimer = Label("Timer", null);
         menu.compAudioPreview = Source(Obj("Preview"));

@@ -258,9 +258,11 @@ public class Menu_C : Screen_C {
 			} else {
 				goSubLevelLabel.GetComponent<SpriteRenderer>().sprite = sublevelThirdLevel == "a" ? sprSublevelA : sprSublevelB;
 			}
-		} else if(currentScreen < 0) {
+		} else if(currentScreen <= 0) {
+			goSubLevelLabel.SetActive(false);
 			goMenuButton.SetActive(true);
-			goMenuButtonTop.SetActive(true);
+			goMenuButtonTop.SetActive(currentScreen < 0);
+			goQuitIcon.SetActive(currentScreen == 0);
 		} else {
 			goSubLevelLabel.SetActive(false);
 			goLevelLabel.transform.SetPositionX(1.5f);
