@@ -15,7 +15,7 @@ public class WallPulsing : MonoBehaviour
     private Vector3 baseScale;
     private Coroutine crtPulse;
 
-    private void Start()
+    protected virtual void Start()
     {
         ResumePulsing();
     }

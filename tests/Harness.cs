@@ -62,6 +62,16 @@ public sealed class Play
         WaitForScene(expected);
     }
 
+    /// <summary>A save that has played the tutorial, so the title leads to the menu.</summary>
+    public static Play AtMenu(bool desktop = true)
+    {
+        var play = new Play(desktop);
+        play.WaitForScene("Title Screen");
+        SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
+        play.ToTitleAndPress("Menu Screen");
+        return play;
+    }
+
     /// <summary>Menu: move to a screen with the arrow keys and shoot up to open it.</summary>
     public void OpenFromMenu(int screen, string expected)
     {

@@ -6,20 +6,10 @@ using Xunit;
 
 public class LevelTests
 {
-    /// <summary>A save that has played the tutorial, so the title leads to the menu.</summary>
-    static Play AtMenu(bool desktop = true)
-    {
-        var play = new Play(desktop);
-        play.WaitForScene("Title Screen");
-        SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
-        play.ToTitleAndPress("Menu Screen");
-        return play;
-    }
-
     [Fact]
     public void ShootingEveryBadGuyWinsLevelTwoWithRankAPlus()
     {
-        var play = AtMenu();
+        var play = Play.AtMenu();
         play.OpenFromMenu(2, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasWon, 70, play.ShootEnemies);
         Assert.False(Game_C.Instance.hasLost);
@@ -36,7 +26,7 @@ public class LevelTests
     [Fact]
     public void ABadGuyReachingThePlayerLosesAndAgainRestartsCountingTheRetry()
     {
-        var play = AtMenu();
+        var play = Play.AtMenu();
         play.OpenFromMenu(2, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasLost, 20);
         play.Run(1.5f);
@@ -60,7 +50,7 @@ public class LevelTests
     [Fact]
     public void ShootingAGoodGuyLosesAndTheMenuArrowLeaves()
     {
-        var play = AtMenu();
+        var play = Play.AtMenu();
         play.OpenFromMenu(2, "Game Screen");
         play.RunUntil(() => Engine.Objects.Any(g => g.GetComponent<Mover.Model>() is Mover.Model m
             && m.state == Enums.MoverState.OnScene && m.type == Enums.MoverType.Friend && m.transform.position.magnitude < 20), 40, play.ShootEnemies);
@@ -75,19 +65,10 @@ public class LevelTests
 
 public class LevelPhaseTests
 {
-    static Play AtMenu(bool desktop = true)
-    {
-        var play = new Play(desktop);
-        play.WaitForScene("Title Screen");
-        SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
-        play.ToTitleAndPress("Menu Screen");
-        return play;
-    }
-
     [Fact]
     public void LevelThreesFirstPhaseEndsInAFalseWinAndTheNextTryStartsAtPatternThree()
     {
-        var play = AtMenu();
+        var play = Play.AtMenu();
         play.OpenFromMenu(3, "Game Screen");
         bool rotated = false;
         play.RunUntil(() => Overlord.Instance.hasCompletedThirdLevelFirstPhase, 70, () => { play.ShootEnemies(); rotated |= Game_C.Instance.areWallsRotated; });
@@ -110,7 +91,7 @@ public class LevelPhaseTests
     [Fact]
     public void LevelFivesWinPlaysTheEndingWithTheAutomaticShootersAndOpensTheCredits()
     {
-        var play = AtMenu();
+        var play = Play.AtMenu();
         play.OpenFromMenu(5, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasWon, 70, play.ShootEnemies);
         play.RunUntil(() => Game_C.Instance.inCinematic, 15);
@@ -125,7 +106,7 @@ public class LevelPhaseTests
     [Fact]
     public void EndlessLapsItsSongAndAtTheEndUploadsTimeAndStreakAndEarnsThe64SecondAchievement()
     {
-        var play = AtMenu();
+        var play = Play.AtMenu();
         play.OpenFromMenu(6, "Game Screen");
         play.RunUntil(() => Game_C.Instance.numLaps >= 1, 75, play.ShootEnemies);
         Assert.False(Game_C.Instance.hasLost);
@@ -140,7 +121,7 @@ public class LevelPhaseTests
     [Fact]
     public void OnMobileTheTouchPadPlaysAndTheSaveCountsTheBadAndGoodGuys()
     {
-        var play = AtMenu(desktop: false);
+        var play = Play.AtMenu(desktop: false);
         Assert.False(SteamManager.Initialized);
         play.OpenFromMenu(2, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasWon, 70, play.ShootEnemies);

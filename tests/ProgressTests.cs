@@ -36,10 +36,7 @@ public class ProgressTests
     [Fact]
     public void BestTimesAndTheThirdLevelsFirstPhaseSurviveARestartOfTheProgram()
     {
-        var play = new Play();
-        play.WaitForScene("Title Screen");
-        SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
-        play.ToTitleAndPress("Menu Screen");
+        var play = Play.AtMenu();
         play.OpenFromMenu(2, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasLost, 20);
         float best = SaveLoad.Instance.GetBestTime(2, false);
@@ -82,10 +79,7 @@ public class ProgressTests
     [Fact]
     public void RetriesInARowAreKeptAndTheSixtyFourthEarnsTheAchievement()
     {
-        var play = new Play();
-        play.WaitForScene("Title Screen");
-        SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
-        play.ToTitleAndPress("Menu Screen");
+        var play = Play.AtMenu();
         play.OpenFromMenu(4, "Game Screen");
         play.Run(0.1f);
         Overlord.Instance.numberOfTimesBeingPlayed = 63;

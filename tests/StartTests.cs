@@ -40,11 +40,8 @@ public class StartTests
     [InlineData(false)]
     public void EverySceneOpensWithoutAnExceptionAndShowsItsLabels(bool desktop)
     {
-        var play = new Play(desktop);
+        var play = Play.AtMenu(desktop);
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(play.Home, "Documents", "selnovan", "64.0", "levels"));
-        play.WaitForScene("Title Screen");
-        SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
-        play.ToTitleAndPress("Menu Screen");
         if (desktop)
         {
             play.OpenFromMenu(7, "Custom Levels Screen");
