@@ -61,4 +61,17 @@ public class StartTests
         Assert.True(play.Screen.Contains("text Screen Timer: 0"), play.Screen + string.Join("\n", play.Log.TakeLast(10)));
         Assert.DoesNotContain(play.Log, l => l.Contains("Exception"));
     }
+
+    [Fact]
+    public void TheWorkshopExampleCreatesAnItemAndListsItAsSubscribedAndInstalled()
+    {
+        new Play();
+        var output = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(output);
+        try { Assert.Equal(0, WorkshopExample.Run()); }
+        finally { System.Console.SetOut(console); }
+        Assert.Contains("Item file ID 1: This is a Test", output.ToString());
+        Assert.Contains("k_EItemStateInstalled", output.ToString());
+    }
 }
