@@ -94,14 +94,14 @@ public static class Scenes
         g.AddComponent<ClipPlayer>().Play(loop, events);
     }
 
-    /// <summary>Fires action a clip's length after the animator gets trigger.</summary>
-    static void OnTrigger(Animator a, string trigger, float delay, Action action)
+    /// <summary>
+    /// Fires action on the animator's object a clip's length after it gets trigger; copies of the object keep the clip.
+    /// </summary>
+    static void OnTrigger(Animator a, string trigger, float delay, Action<GameObject> action)
     {
-        Action<Animator, string> previous = a.onTrigger;
         a.onTrigger = (anim, t) =>
         {
-            previous?.Invoke(anim, t);
-            if (t == trigger) anim.gameObject.AddComponent<ClipPlayer>().Play(false, (delay, action));
+            if (t == trigger) anim.gameObject.AddComponent<ClipPlayer>().Play(false, (delay, () => action(anim.gameObject)));
         };
     }
 
@@ -233,7 +233,7 @@ public static class Scenes
         menu.goUpArrow = Obj("Up Arrow", null, 0, 25); Rend(menu.goUpArrow, "spr_arrow_up");
         var up = menu.goUpArrow.AddComponent<Animator>();
         // The up arrow's clip ends by opening the chosen screen.
-        OnTrigger(up, "moveUp", 0.3f, () =>
+        OnTrigger(up, "moveUp", 0.3f, g =>
         {
             if (menu.currentScreen == 7) menu.GoToCustomScreen();
             else if (menu.currentScreen == 8) menu.GoToCreditsScreen();
@@ -328,18 +328,13 @@ public static class Scenes
         {
             var b = Obj("Shot Bounce " + i, bounces.transform, -1500, 80);
             Rend(b, "spr_shot_bounce");
-            b.AddComponent<Animator>();
+            // The bounce clip hands the bounce back to the pool when it ends.
+            OnTrigger(b.AddComponent<Animator>(), "isActive", 0.2f, g => MoverPooler.Instance.SetShotBounceToInactive(g));
         }
         var pooler = pool.AddComponent<MoverPooler>();
         pooler.shotBouncesContainer = bounces.transform;
         pooler.pfbMover = pool.transform.GetChild(0).gameObject;
         pooler.pfbShotBounce = bounces.transform.GetChild(0).gameObject;
-        // The bounce clip hands the bounce back to the pool when it ends (copies made by the pool keep the clip).
-        foreach (Transform b in bounces.transform)
-        {
-            var anim = b.GetComponent<Animator>();
-            anim.onTrigger = (a, t) => { if (t == "isActive") a.gameObject.AddComponent<ClipPlayer>().Play(false, (0.2f, () => MoverPooler.Instance.SetShotBounceToInactive(a.gameObject))); };
-        }
 
         var whiteArea = Obj("White Area", null, 0, 0, false);
         Rend(whiteArea, "spr_white_area");
@@ -454,12 +449,12 @@ public static class Scenes
         custom.goDownArrow = Obj("Down Arrow", null, 0, -25); Rend(custom.goDownArrow, "spr_arrow_down");
         // The up arrow's clip opens the chosen level (the editor records, the tutorial screen opens the guide);
         // the down arrow's goes back to the menu.
-        OnTrigger(custom.goUpArrow.AddComponent<Animator>(), "moveUp", 0.3f, () =>
+        OnTrigger(custom.goUpArrow.AddComponent<Animator>(), "moveUp", 0.3f, g =>
         {
             if (custom.currentScreen == 0) custom.OpenTutorial();
             else custom.GoToGameScreen();
         });
-        OnTrigger(custom.goDownArrow.AddComponent<Animator>(), "moveDown", 0.3f, () => custom.ReturnToMenuScreen());
+        OnTrigger(custom.goDownArrow.AddComponent<Animator>(), "moveDown", 0.3f, g => custom.ReturnToMenuScreen());
         custom.goLoading = Label("Loading", null, "loading").gameObject; custom.goLoading.SetActive(false);
         custom.goDone = Obj("Done", null, 0, -12); Rend(custom.goDone);
         custom.sprDoneC = Spr("spr_done_c"); custom.sprDoneB = Spr("spr_done_b"); custom.sprDoneA = Spr("spr_done_a"); custom.sprDoneAPlus = Spr("spr_done_a_plus");

@@ -184,7 +184,6 @@ namespace UnityEngine
 
         GameObject CloneTree(Transform parent, Dictionary<Object, Object> map)
         {
-            bool keep = Engine.building;
             var copy = new GameObject(name + "(Clone)") { tag = tag, layer = layer, activeSelfField = activeSelfField };
             map[this] = copy;
             map[transform] = copy.transform;
@@ -270,8 +269,6 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         public Vector3 localEulerAngles;
-
-        internal override void ResetForClone(GameObject g) { base.ResetForClone(g); }
 
         public Transform parent { get => parentField; set => SetParent(value, true); }
         public void SetParent(Transform p) => SetParent(p, true);
