@@ -20,7 +20,7 @@ The commands come from the script file, or standard input without one.
 Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS after the previous command:
   key NAME   press a key by its KeyCode name (LeftArrow, W, Space, Escape, Alpha1, P, ...)
   stick X Y  hold the gamepad stick at X,Y (-1..1); 'stick 0 0' lets it go
-  tap PAD    tap the touch pad's W, A, S or D button (mobile)
+  tap PAD    tap the touch pad's W, A, S or D button (mobile); with no pad shown, the screen
   screen     print the scene, the texts shown and the sprites shown
   quit       stop";
 
@@ -95,7 +95,7 @@ Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS a
         }
     }
 
-    static bool Execute(string[] w)
+    public static bool Execute(string[] w)
     {
         switch (w[0])
         {
@@ -106,8 +106,8 @@ Commands, one a line: TIME COMMAND, TIME in seconds from the start or +SECONDS a
                 break;
             case "tap":
                 GameObject pad = GameObject.FindGameObjectsWithTag(w[1].ToUpperInvariant()).FirstOrDefault(g => g.layer == LayerMask.NameToLayer("dpad"));
-                if (pad == null || Camera.main == null) { Debug.Log("no touch pad button " + w[1] + " on screen"); break; }
-                Engine.Tap(Camera.main.WorldToScreenPoint(pad.transform.position));
+                // Where no pad button is shown, the tap lands in the middle of the screen.
+                Engine.Tap(pad == null ? new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f) : (Vector2)Camera.main.WorldToScreenPoint(pad.transform.position));
                 break;
             case "screen": Debug.Log(Screen()); break;
             case "quit": return false;

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using Controller;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -45,6 +46,8 @@ public static class Scenes
         return r;
     }
 
+    static JSONNode translations;
+
     static Text Label(string name, Transform parent, string id = null, bool enabled = true, float x = 0, float y = 0, bool visible = true)
     {
         var g = Obj(name, parent, x, y);
@@ -53,6 +56,9 @@ public static class Scenes
         if (!visible) t.color = new Color(1, 1, 1, 0);
         if (id != null)
         {
+            // A scene file's text holds its English text from the start; TranslatedText translates it.
+            translations = translations ?? JSON.Parse(Resources.Load<TextAsset>("translations").text);
+            t.text = translations[id]["EN"].Value;
             var tt = g.AddComponent<TranslatedText>();
             tt.ID = id;
             tt.fontSizeDesktop = 40;
@@ -410,10 +416,11 @@ public static class Scenes
         events.goTutorialText = Label("Tutorial Text", ui).gameObject;
         events.goResults = Obj("Results", ui);
         Obj("Results Panel", events.goResults.transform).AddComponent<Animator>();
-        events.goTimeInfo = Obj("Time Info", ui, 0, -105);
+        // The loss panel is GUI_C's timer info: its best time is the text GUI_C writes.
+        events.goTimeInfo = gui.goTimerInfo;
         events.textBestTime = Label("Best Time Label", events.goTimeInfo.transform, "best_time");
-        events.textBestTimeAmount = Label("Best Time Amount", events.goTimeInfo.transform);
-        events.textNewRecord = Label("New Record", events.goTimeInfo.transform, "new_record", false);
+        events.textBestTimeAmount = gui.goBestTime.GetComponent<Text>();
+        events.textNewRecord = gui.textNewRecord;
         events.textNewRecord.gameObject.AddComponent<Animator>();
         events.goReason = Label("Reason", ui, null, true, 5, 450).gameObject;
 
@@ -443,10 +450,11 @@ public static class Scenes
         custom.sprWallTopBot = Spr("spr_walls_top_bot");
         custom.sprWallLeftRightBot = Spr("spr_walls_left_right_bot");
         custom.sprWallLeftTopBot = Spr("spr_walls_left_top_bot");
-        custom.goLeftArrow = Obj("Left Arrow", null, -25, 0); Rend(custom.goLeftArrow, "spr_arrow_left");
-        custom.goRightArrow = Obj("Right Arrow", null, 25, 0); Rend(custom.goRightArrow, "spr_arrow_right");
-        custom.goUpArrow = Obj("Up Arrow", null, 0, 25); Rend(custom.goUpArrow, "spr_arrow_up");
-        custom.goDownArrow = Obj("Down Arrow", null, 0, -25); Rend(custom.goDownArrow, "spr_arrow_down");
+        // The arrows start hidden: CustomScreen shows the ones the screen has.
+        custom.goLeftArrow = Obj("Left Arrow", null, -25, 0, false); Rend(custom.goLeftArrow, "spr_arrow_left");
+        custom.goRightArrow = Obj("Right Arrow", null, 25, 0, false); Rend(custom.goRightArrow, "spr_arrow_right");
+        custom.goUpArrow = Obj("Up Arrow", null, 0, 25, false); Rend(custom.goUpArrow, "spr_arrow_up");
+        custom.goDownArrow = Obj("Down Arrow", null, 0, -25, false); Rend(custom.goDownArrow, "spr_arrow_down");
         // The up arrow's clip opens the chosen level (the editor records, the tutorial screen opens the guide);
         // the down arrow's goes back to the menu.
         OnTrigger(custom.goUpArrow.AddComponent<Animator>(), "moveUp", 0.3f, g =>

@@ -133,16 +133,10 @@ public static class Helper {
 	public static float GetPositionY (this GameObject go) { return go.transform.position.y; }
 
 	public static void HideSprite (this GameObject go) {
-		SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
-		if(sr != null) {
-			sr.enabled = false;
-		}
+		go.GetComponent<SpriteRenderer>().enabled = false;
 	}
 
 	public static void ShowSprite (this GameObject go) {
-		SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
-		if(sr != null) {
-			sr.enabled = true;
-		}
+		go.GetComponent<SpriteRenderer>().enabled = true;
 	}
 }

@@ -55,18 +55,13 @@ public static class InputTracker {
 	/// The object with a 2D collider on the given layer under a screen position, or null.
 	/// </summary>
 	public static GameObject Get_Object_At_Screen_Position (Vector2 screenPosition, string layerName) {
-		if(Camera.main == null) {
-			return null;
-		}
 		Vector3 worldPosition = Camera.main.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 0f));
 		Collider2D hit = Physics2D.OverlapPoint(new Vector2(worldPosition.x, worldPosition.y), LayerMask.GetMask(layerName));
 		return hit != null ? hit.gameObject : null;
 	}
 
 	public static void RegisterButtonTapped (string tag) {
-		if(!string.IsNullOrEmpty(tag)) {
-			buttonTapTimes[tag.ToLower()] = Time.unscaledTime;
-		}
+		buttonTapTimes[tag.ToLower()] = Time.unscaledTime;
 	}
 
 	/// <summary>

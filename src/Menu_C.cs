@@ -258,11 +258,9 @@ public class Menu_C : Screen_C {
 			} else {
 				goSubLevelLabel.GetComponent<SpriteRenderer>().sprite = sublevelThirdLevel == "a" ? sprSublevelA : sprSublevelB;
 			}
-		} else if(currentScreen <= 0) {
-			goSubLevelLabel.SetActive(false);
+		} else if(currentScreen < 0) {
 			goMenuButton.SetActive(true);
-			goMenuButtonTop.SetActive(currentScreen < 0);
-			goQuitIcon.SetActive(currentScreen == 0);
+			goMenuButtonTop.SetActive(true);
 		} else {
 			goSubLevelLabel.SetActive(false);
 			goLevelLabel.transform.SetPositionX(1.5f);

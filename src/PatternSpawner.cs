@@ -41,36 +41,13 @@ public class PatternSpawner : MonoBehaviour
             return;
         }
 
-        string text = null;
-
         if (Overlord.Instance.isCustomLevel)
         {
-            if (System.IO.File.Exists(Overlord.Instance.customLevelPath))
-            {
-                text = System.IO.File.ReadAllText(Overlord.Instance.customLevelPath);
-            }
+            levelData = JSON.Parse(System.IO.File.ReadAllText(Overlord.Instance.customLevelPath));
         }
         else
         {
-            TextAsset asset = Resources.Load<TextAsset>("Levels/level-" + Overlord.Instance.currentLevel);
-            text = asset != null ? asset.text : null;
-        }
-
-        // A missing or unreadable level plays as an empty one, so the ranks still get their thresholds.
-        if (text == null)
-        {
-            Debug.LogError("Level not found: " + (Overlord.Instance.isCustomLevel ? Overlord.Instance.customLevelPath : "level-" + Overlord.Instance.currentLevel));
-            text = "{}";
-        }
-
-        try
-        {
-            levelData = JSON.Parse(text);
-        }
-        catch (System.FormatException e)
-        {
-            Debug.LogError(e.Message);
-            levelData = JSON.Parse("{}");
+            levelData = JSON.Parse(Resources.Load<TextAsset>("Levels/level-" + Overlord.Instance.currentLevel).text);
         }
 
         GUI_C.Instance.SetCombosForRanks(levelData["rankC"].AsInt, levelData["rankB"].AsInt, levelData["rankA"].AsInt, levelData["rankA+"].AsInt);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -25,53 +24,32 @@ public class SaveLoad : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Loads the save, or starts a fresh GameData when the file is missing or unreadable.
+	/// Loads the save, or starts a fresh GameData when there is none.
 	/// </summary>
 	public void Initialize () {
 		Instance = this;
-		gameData = null;
-		try {
-			if(File.Exists(FilePath)) {
-				gameData = JsonUtility.FromJson<GameData>(File.ReadAllText(FilePath));
-			}
-		} catch(System.Exception e) {
-			Debug.LogWarning("Save file unreadable, starting a new one: " + e.Message);
-			gameData = null;
-		}
-		if(gameData == null) {
+		if(File.Exists(FilePath)) {
+			gameData = JsonUtility.FromJson<GameData>(File.ReadAllText(FilePath));
+		} else {
 			gameData = new GameData();
-		}
-		if(gameData.levels == null) {
-			gameData.levels = new List<LevelData>();
 		}
 	}
 
 	public void Save () {
-		try {
-			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllText(FilePath, JsonUtility.ToJson(gameData));
-		} catch(System.Exception e) {
-			Debug.LogError("Could not write the save file: " + e.Message);
-		}
+		File.WriteAllText(FilePath, JsonUtility.ToJson(gameData));
 	}
 
 	/// <summary>
 	/// Wipes the save file and starts again with a fresh GameData (tutorial pending, no levels).
 	/// </summary>
 	public void DeleteData () {
-		try {
-			if(File.Exists(FilePath)) {
-				File.Delete(FilePath);
-			}
-		} catch(System.Exception e) {
-			Debug.LogError("Could not delete the save file: " + e.Message);
-		}
+		File.Delete(FilePath);
 		gameData = new GameData();
 		Debug.Log("Save data deleted");
 	}
 
 	LevelData FindLevel (int level, bool isCustom) {
-		return gameData.levels.Find(l => l != null && l.id == level && l.isCustom == isCustom);
+		return gameData.levels.Find(l => l.id == level && l.isCustom == isCustom);
 	}
 
 	LevelData GetOrCreateLevel (int level, bool isCustom) {

@@ -95,6 +95,7 @@ public class TutorialControl : MonoBehaviour
             GUI_C.Instance.ShowMessage(Translations.GetTextByID("tutorial_friends"), 8f);
             yield return WaitForSongPosition(PHASE_3_START);
             Overlord.Instance.tutorialPhase = 3;
+            GUI_C.Instance.ShowComboLabel();
             GUI_C.Instance.ShowMessage(Translations.GetTextByID("tutorial_ready"), 4f);
 
             // Played through: the menu no longer starts level 1 with the tutorial.

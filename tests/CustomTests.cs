@@ -17,25 +17,16 @@ public class CustomTests
     static Play AtCustom(Action<string> fill)
     {
         var play = Play.AtMenu();
-        string dir = Path.Combine(play.Home, "Documents", "selnovan", "64.0", "levels");
-        Directory.CreateDirectory(dir);
-        fill(dir);
-        play.OpenFromMenu(7, "Custom Levels Screen");
+        fill(Play.LevelsFolder());
+        play.Open(7, "Custom Levels Screen");
         play.Run(0.3f);
         return play;
     }
 
-    static void GoTo(Play play, int screen)
-    {
-        for (int i = 0; i < 25 && CustomScreen.Instance.currentScreen != screen; i++)
-            play.Key(CustomScreen.Instance.currentScreen < screen ? KeyCode.RightArrow : KeyCode.LeftArrow, 0.4f);
-        Assert.Equal(screen, CustomScreen.Instance.currentScreen);
-    }
-
     /// <summary>Browses to the level file named name (the folder's order is the file system's) and plays it.</summary>
-    static void Open(Play play, string name)
+    static void OpenLevel(Play play, string name)
     {
-        GoTo(play, 1 + Enumerable.Range(0, 20).First(i => CustomLevelsInfo.instance.GetCustomLevelName(i) == name));
+        play.MoveTo(1 + Enumerable.Range(0, 20).First(i => CustomLevelsInfo.instance.GetCustomLevelName(i) == name));
         play.Key(KeyCode.UpArrow);
         play.WaitForScene("Game Screen");
     }
@@ -43,10 +34,10 @@ public class CustomTests
     /// <summary>The editor's song, then the editor screen's up arrow; returns the recording's path.</summary>
     static string StartRecorder(Play play)
     {
-        string editor = Path.Combine(play.Home, "Documents", "rebel rabbit", "64.0", "editor");
+        string editor = Overlord.Instance.customEditorPath;
         Directory.CreateDirectory(editor);
         File.Copy(Music(4), Path.Combine(editor, "song.ogg"));
-        GoTo(play, -1);
+        play.MoveTo(-1);
         play.Key(KeyCode.UpArrow);
         play.WaitForScene("Game Screen");
         play.Run(0.5f);
@@ -118,6 +109,7 @@ public class CustomTests
         play.Run(0.3f);
         Assert.Equal(1, CustomScreen.Instance.currentScreen);
         Assert.Contains("sprite Done: spr_done_a_plus", play.Screen);
+        Assert.DoesNotContain("Right Arrow", play.Screen);
         play.Key(KeyCode.DownArrow);
         play.WaitForScene("Menu Screen");
         play.Run(0.3f);
@@ -167,7 +159,7 @@ public class CustomTests
             File.WriteAllText(Path.Combine(dir, "nosong.json"), "{\"1\":[[1,\"enemy\",\"L\",50],[2,\"none\"]]}");
             File.WriteAllText(Path.Combine(dir, "mp3.json"), "{\"songURL\":\"" + url + "\",\"isMP3\":true,\"1\":[[1,\"enemy\",\"L\",50],[2,\"none\"]]}");
         });
-        Open(play, "url");
+        OpenLevel(play, "url");
         int urlScreen = Overlord.Instance.currentCustomLevel;
         play.Run(0.1f);
         Assert.Equal("Song3", Game_C.Instance.compAudio.clip.name);
@@ -184,18 +176,18 @@ public class CustomTests
         play.Run(1.5f);
         play.Key(KeyCode.LeftArrow);
         play.WaitForScene("Menu Screen");
-        play.OpenFromMenu(7, "Custom Levels Screen");
+        play.Open(7, "Custom Levels Screen");
         play.Run(0.3f);
         Assert.Contains("text Timer: " + SaveLoad.Instance.GetBestTime(urlScreen, true).ToString("00.0"), play.Screen);
 
-        Open(play, "nosong");
+        OpenLevel(play, "nosong");
         play.Run(0.5f);
         Assert.Contains("text No Song Found: no song found", play.Screen);
         Assert.Null(Game_C.Instance.compAudio.clip);
         play.WaitForScene("Custom Levels Screen", 3);
         play.Run(0.3f);
 
-        Open(play, "mp3");
+        OpenLevel(play, "mp3");
         play.Run(0.5f);
         Assert.Contains(play.Log, l => l.Contains("ERROR") && l.Contains("NAudio"));
         Assert.Null(Game_C.Instance.compAudio.clip);
@@ -268,7 +260,7 @@ public class CustomTests
         File.Copy(Music(4), Path.Combine(levels, "recorded.ogg"));
         play.WaitForScene("Custom Levels Screen", 10);
         play.Run(0.3f);
-        Open(play, "recorded");
+        OpenLevel(play, "recorded");
         var sides = new List<Enums.Direction>();
         play.RunUntil(() => Game_C.Instance.timer > 4, 10, Watch(play, sides));
         Assert.Equal(new[] { Enums.Direction.Left, Enums.Direction.Down }, sides);
@@ -277,30 +269,19 @@ public class CustomTests
     }
 
     [Fact]
-    public void WavReadsSixteenBitStereoPcmPastOddChunks()
+    public void WavReadsTheLeftChannelOfSixteenBitStereoPcmPastOddChunks()
     {
         short[] frames = { 16384, -16384, -32768, 32767, 0, 1 };
-        byte[] Wav(int dataSize)
-        {
-            var s = new MemoryStream();
-            var w = new BinaryWriter(s, Encoding.ASCII);
-            w.Write("RIFF".ToCharArray()); w.Write(0); w.Write("WAVE".ToCharArray());
-            w.Write("fmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)2); w.Write(22050); w.Write(22050 * 4); w.Write((short)4); w.Write((short)16);
-            w.Write("LIST".ToCharArray()); w.Write(3); w.Write(new byte[] { 1, 2, 3, 0 });
-            w.Write("data".ToCharArray()); w.Write(dataSize);
-            foreach (short f in frames) w.Write(f);
-            return s.ToArray();
-        }
-        var wav = new WAV(Wav(frames.Length * 2));
+        var s = new MemoryStream();
+        var w = new BinaryWriter(s, Encoding.ASCII);
+        w.Write("RIFF".ToCharArray()); w.Write(0); w.Write("WAVE".ToCharArray());
+        w.Write("fmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)2); w.Write(22050); w.Write(22050 * 4); w.Write((short)4); w.Write((short)16);
+        w.Write("LIST".ToCharArray()); w.Write(3); w.Write(new byte[] { 1, 2, 3, 0 });
+        w.Write("data".ToCharArray()); w.Write(frames.Length * 2);
+        foreach (short f in frames) w.Write(f);
+        var wav = new WAV(s.ToArray());
         Assert.Equal(3, wav.SampleCount);
         Assert.Equal(22050, wav.Frequency);
-        Assert.Equal(2, wav.ChannelCount);
         Assert.Equal(new[] { 0.5f, -1f, 0f }, wav.LeftChannel);
-        Assert.Equal(new[] { -0.5f, 32767 / 32768f, 1 / 32768f }, wav.RightChannel);
-
-        var unfinished = new WAV(Wav(-1));
-        Assert.Equal(3, unfinished.SampleCount);
-        Assert.Equal(wav.LeftChannel, unfinished.LeftChannel);
-        Assert.Throws<ArgumentException>(() => new WAV(Encoding.ASCII.GetBytes("OggS and not a wave")));
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Controller;
 using Steamworks;
 using UnityEngine;
@@ -62,22 +63,42 @@ public sealed class Play
         WaitForScene(expected);
     }
 
-    /// <summary>A save that has played the tutorial, so the title leads to the menu.</summary>
-    public static Play AtMenu(bool desktop = true)
+    /// <summary>A save that has played the tutorial, so the title leads to the menu; steam runs before the title.</summary>
+    public static Play AtMenu(bool desktop = true, string data = null, Action steam = null)
     {
-        var play = new Play(desktop);
+        var play = new Play(desktop, data: data);
+        steam?.Invoke();
         play.WaitForScene("Title Screen");
         SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
         play.ToTitleAndPress("Menu Screen");
+        play.Run(0.3f);
         return play;
     }
 
-    /// <summary>Menu: move to a screen with the arrow keys and shoot up to open it.</summary>
-    public void OpenFromMenu(int screen, string expected)
+    /// <summary>The levels folder as CustomLevelsInfo.LoadLevels builds it, created (the custom screen needs it).</summary>
+    public static string LevelsFolder()
+    {
+        var info = new GameObject("Levels Folder").AddComponent<CustomLevelsInfo>();
+        try { info.StartLoadingLevels(); } catch (DirectoryNotFoundException) { }
+        var path = (string)typeof(CustomLevelsInfo).GetField("pathLevels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(info);
+        UnityEngine.Object.Destroy(info.gameObject);
+        Directory.CreateDirectory(path);
+        return path;
+    }
+
+    /// <summary>Menu or custom levels screen: moves to a screen with the straight shots.</summary>
+    public void MoveTo(int screen)
+    {
+        int Current() => Menu_C.Instance != null ? Menu_C.Instance.currentScreen : CustomScreen.Instance.currentScreen;
+        for (int i = 0; i < 25 && Current() != screen; i++) Shoot(Current() < screen ? "D" : "A", 0.4f);
+        Assert.Equal(screen, Current());
+    }
+
+    /// <summary>Menu or custom levels screen: moves to a screen and shoots up to open it.</summary>
+    public void Open(int screen, string expected)
     {
         Run(0.3f);
-        for (int i = 0; i < 12 && Menu_C.Instance.currentScreen != screen; i++)
-            Shoot(Menu_C.Instance.currentScreen < screen ? "D" : "A", 0.4f);
+        MoveTo(screen);
         Shoot("W");
         WaitForScene(expected);
     }
@@ -99,12 +120,8 @@ public sealed class Play
         Run(after);
     }
 
-    /// <summary>Taps the touch pad's button (W, A, S or D) where the camera shows it.</summary>
-    public static void Tap(string pad)
-    {
-        GameObject button = GameObject.FindGameObjectsWithTag(pad).First(g => g.layer == LayerMask.NameToLayer("dpad"));
-        Engine.Tap(Camera.main.WorldToScreenPoint(button.transform.position));
-    }
+    /// <summary>The host's tap: the touch pad's button (W, A, S or D), or the screen where no pad is shown.</summary>
+    public static void Tap(string pad) => Program.Execute(new[] { "tap", pad });
 
     static Mover.Model[] Movers() => Engine.Objects.SelectMany(g => g.GetComponents<Mover.Model>())
         .Where(m => m.state == Enums.MoverState.OnScene && !m.isDead).OrderBy(m => m.transform.position.magnitude).ToArray();

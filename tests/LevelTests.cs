@@ -10,7 +10,7 @@ public class LevelTests
     public void ShootingEveryBadGuyWinsLevelTwoWithRankAPlus()
     {
         var play = Play.AtMenu();
-        play.OpenFromMenu(2, "Game Screen");
+        play.Open(2, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasWon, 70, play.ShootEnemies);
         Assert.False(Game_C.Instance.hasLost);
         Assert.True(Game_C.Instance.biggestStreak >= 60, "streak " + Game_C.Instance.biggestStreak);
@@ -24,34 +24,50 @@ public class LevelTests
     }
 
     [Fact]
-    public void ABadGuyReachingThePlayerLosesAndAgainRestartsCountingTheRetry()
+    public void ABadGuyReachingThePlayerLosesEndingTheStreakAndAgainRestartsCountingTheRetry()
     {
         var play = Play.AtMenu();
-        play.OpenFromMenu(2, "Game Screen");
+        play.Open(2, "Game Screen");
+        play.RunUntil(() => Game_C.Instance.currentStreak == 7, 30, play.ShootEnemies);
         play.RunUntil(() => Game_C.Instance.hasLost, 20);
         play.Run(1.5f);
         string screen = play.Screen;
         Assert.Contains("text Reason: a bad guy got you!", screen);
         Assert.Contains("sprite Again: spr_arrow_again", screen);
-        float lostAt = Game_C.Instance.timer;
-        Assert.Equal(lostAt, SaveLoad.Instance.GetBestTime(2, false));
+        float best = Game_C.Instance.timer;
+        Assert.Equal(best, SaveLoad.Instance.GetBestTime(2, false));
 
         play.Key(KeyCode.RightArrow, 1);
         Assert.False(Game_C.Instance.hasLost);
-        Assert.True(Game_C.Instance.timer < lostAt);
+        Assert.True(Game_C.Instance.timer < best);
         Assert.Equal(1, SaveLoad.Instance.gameData.maximumRetryTimesInARow);
         Assert.DoesNotContain("sprite Again", play.Screen);
+        play.RunUntil(() => play.Screen.Contains("text Streak Number Label"), 10, play.ShootEnemies);
+        Assert.Contains("text Streak Number Label: x1", play.Screen);
+
         play.RunUntil(() => Game_C.Instance.hasLost, 20);
         play.Run(1.5f);
-        play.Key(KeyCode.RightArrow, 1);
-        Assert.Equal(2, SaveLoad.Instance.gameData.maximumRetryTimesInARow);
+        Assert.Contains("text Best Time Label: best time", play.Screen);
+        Assert.Contains("text Best Time: " + best.ToString("00.0"), play.Screen);
+    }
+
+    [Fact]
+    public void RythmKeepsTheTimesOfTheKeysPressedInAGame()
+    {
+        var play = Play.AtMenu();
+        play.Open(2, "Game Screen");
+        var rythm = GameObject.Find("Rythm").GetComponent<Rythm>();
+        play.Key(KeyCode.LeftArrow, 0.5f);
+        play.Key(KeyCode.UpArrow);
+        Assert.Equal(2, rythm.inputTimes.Count);
+        Assert.Equal(0.5f, rythm.inputTimes[1] - rythm.inputTimes[0], 2);
     }
 
     [Fact]
     public void ShootingAGoodGuyLosesAndTheMenuArrowLeaves()
     {
         var play = Play.AtMenu();
-        play.OpenFromMenu(2, "Game Screen");
+        play.Open(2, "Game Screen");
         play.RunUntil(() => Engine.Objects.Any(g => g.GetComponent<Mover.Model>() is Mover.Model m
             && m.state == Enums.MoverState.OnScene && m.type == Enums.MoverType.Friend && m.transform.position.magnitude < 20), 40, play.ShootEnemies);
         var friend = Engine.Objects.Select(g => g.GetComponent<Mover.Model>()).First(m => m != null && m.state == Enums.MoverState.OnScene && m.type == Enums.MoverType.Friend);
@@ -69,7 +85,7 @@ public class LevelPhaseTests
     public void LevelThreesFirstPhaseEndsInAFalseWinAndTheNextTryStartsAtPatternThree()
     {
         var play = Play.AtMenu();
-        play.OpenFromMenu(3, "Game Screen");
+        play.Open(3, "Game Screen");
         bool rotated = false;
         play.RunUntil(() => Overlord.Instance.hasCompletedThirdLevelFirstPhase, 70, () => { play.ShootEnemies(); rotated |= Game_C.Instance.areWallsRotated; });
         Assert.True(rotated);
@@ -92,7 +108,7 @@ public class LevelPhaseTests
     public void LevelFivesWinPlaysTheEndingWithTheAutomaticShootersAndOpensTheCredits()
     {
         var play = Play.AtMenu();
-        play.OpenFromMenu(5, "Game Screen");
+        play.Open(5, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasWon, 70, play.ShootEnemies);
         play.RunUntil(() => Game_C.Instance.inCinematic, 15);
         var shooters = Game_C.Instance.goAutomaticShooterContainers;
@@ -107,7 +123,7 @@ public class LevelPhaseTests
     public void EndlessLapsItsSongAndAtTheEndUploadsTimeAndStreakAndEarnsThe64SecondAchievement()
     {
         var play = Play.AtMenu();
-        play.OpenFromMenu(6, "Game Screen");
+        play.Open(6, "Game Screen");
         play.RunUntil(() => Game_C.Instance.numLaps >= 1, 75, play.ShootEnemies);
         Assert.False(Game_C.Instance.hasLost);
         Assert.True(Game_C.Instance.timer > 64.1f);
@@ -123,7 +139,7 @@ public class LevelPhaseTests
     {
         var play = Play.AtMenu(desktop: false);
         Assert.False(SteamManager.Initialized);
-        play.OpenFromMenu(2, "Game Screen");
+        play.Open(2, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasWon, 70, play.ShootEnemies);
         Assert.True(SaveLoad.Instance.GetBadGuysKilled() >= 60);
         Assert.True(SaveLoad.Instance.GetGoodGuysSaved() >= 10);

@@ -27,6 +27,8 @@ public class ProgressTests
         play.RunUntil(() => Overlord.Instance.tutorialPhase == 3, 35, play.ShootEnemies);
         play.Run(1);
         Assert.Contains("now the real thing", play.Screen);
+        Assert.Contains("text Streak Label: streak", play.Screen);
+        play.RunUntil(() => play.Screen.Contains("text Streak Number Label: x1"), 15, play.ShootEnemies);
         Assert.False(SaveLoad.Instance.gameData.needsTutorialAtBeginning);
 
         var again = new Play(data: play.Data);
@@ -37,7 +39,7 @@ public class ProgressTests
     public void BestTimesAndTheThirdLevelsFirstPhaseSurviveARestartOfTheProgram()
     {
         var play = Play.AtMenu();
-        play.OpenFromMenu(2, "Game Screen");
+        play.Open(2, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasLost, 20);
         float best = SaveLoad.Instance.GetBestTime(2, false);
         Assert.True(best > 0);
@@ -45,7 +47,7 @@ public class ProgressTests
 
         var again = new Play(data: play.Data);
         again.ToTitleAndPress("Menu Screen");
-        again.OpenFromMenu(2, "Game Screen");
+        again.Open(2, "Game Screen");
         Assert.Equal(best, SaveLoad.Instance.GetBestTime(2, false));
         Assert.True(SaveLoad.Instance.gameData.hasCompletedThirdLevelFirstPhaseAtLeastOnce);
     }
@@ -68,19 +70,13 @@ public class ProgressTests
         Assert.False(save.AreOriginalLevelsWithPerfectRank());
         foreach (int level in new[] { 1, 3, 4, 5 }) save.SetLevelAsCompleted(level, 64, 3, false);
         Assert.True(save.AreOriginalLevelsWithPerfectRank());
-        save.Save();
-
-        File.WriteAllText(Path.Combine(play.Data, "savedata.json"), "{ not json");
-        save.Initialize();
-        Assert.Equal(0f, save.GetBestTime(2, false));
-        Assert.True(save.gameData.needsTutorialAtBeginning);
     }
 
     [Fact]
     public void RetriesInARowAreKeptAndTheSixtyFourthEarnsTheAchievement()
     {
         var play = Play.AtMenu();
-        play.OpenFromMenu(4, "Game Screen");
+        play.Open(4, "Game Screen");
         play.Run(0.1f);
         Overlord.Instance.numberOfTimesBeingPlayed = 63;
         play.RunUntil(() => Game_C.Instance.hasLost, 20);
@@ -93,7 +89,7 @@ public class ProgressTests
         play.Run(1.5f);
         play.Key(KeyCode.LeftArrow);
         play.WaitForScene("Menu Screen");
-        play.OpenFromMenu(4, "Game Screen");
+        play.Open(4, "Game Screen");
         play.RunUntil(() => Game_C.Instance.hasLost, 20);
         play.Run(1.5f);
         play.Key(KeyCode.RightArrow);

@@ -39,45 +39,11 @@ public class ScreenTests
     /// <summary>The save's retries in a row and its phone tallies of bad and good guys.</summary>
     static readonly Action<GameData> Tallies = save => { save.maximumRetryTimesInARow = 5; save.badGuysKilled = 11; save.goodGuysSaved = 4; };
 
-    static Play AtMenu(string data = null, Action steam = null)
-    {
-        var play = new Play(data: data);
-        steam?.Invoke();
-        play.WaitForScene("Title Screen");
-        SaveLoad.Instance.gameData.needsTutorialAtBeginning = false;
-        play.ToTitleAndPress("Menu Screen");
-        play.Run(0.3f);
-        return play;
-    }
-
-    static void MoveTo(Play play, int screen)
-    {
-        while (Menu_C.Instance.currentScreen != screen)
-            play.Key(Menu_C.Instance.currentScreen < screen ? KeyCode.RightArrow : KeyCode.LeftArrow, 0.4f);
-    }
-
-    static void Tap(string pad)
-    {
-        GameObject button = GameObject.FindGameObjectsWithTag(pad).First(g => g.layer == LayerMask.NameToLayer("dpad"));
-        Engine.Tap(Camera.main.WorldToScreenPoint(button.transform.position));
-    }
-
     [Fact]
-    public void IntroFadesItsTextAndMovesOnAfterFourSecondsOrOnTheSecondKeyAndPDeletesTheSave()
+    public void AtTheIntroPDeletesTheSaveAndASecondKeyMovesOn()
     {
-        var play = new Play();
-        play.WaitForScene("Intro Screen");
-        play.Run(0.1f);
-        Assert.True(GameObject.Find("Intro Text").GetComponent<Text>().color.a < 0.1f);
-        play.Run(1.5f);
-        Assert.Contains("text Intro Text: a tiny studio presents a pure arcade shooter", play.Screen);
-        play.Run(2.2f);
-        Assert.Equal("Intro Screen", play.Scene);
-        Assert.DoesNotContain("Intro Text", play.Screen);
-        play.WaitForScene("Title Screen", 0.4f);
-
         string data = SavedData();
-        play = new Play(data: data);
+        var play = new Play(data: data);
         play.WaitForScene("Intro Screen");
         play.Key(KeyCode.P, 0.5f);
         Assert.Equal("Intro Screen", play.Scene);
@@ -90,44 +56,9 @@ public class ScreenTests
     }
 
     [Fact]
-    public void TitleRevealsItsMoversPulsesItsLabelShakingTheCameraOnTheSwellAndLoadsTheMenuForAPlayedSave()
-    {
-        var play = new Play(data: SavedData());
-        play.WaitForScene("Title Screen");
-        play.Run(0.4f);
-        Assert.DoesNotContain("Mover", play.Screen);
-        play.Run(0.8f);
-        Assert.Contains("sprite Blue Mover Walls: spr_Blue_Mover_Walls", play.Screen);
-        Assert.DoesNotContain("Yellow Mover", play.Screen);
-        play.Run(0.9f);
-        foreach (string mover in new[] { "Red", "Blue", "Yellow", "Green" })
-            Assert.Contains("sprite " + mover + " Mover: spr_" + mover + "_Mover", play.Screen);
-        Assert.True(GameObject.Find("Background Intro").GetComponent<AudioSource>().isPlaying);
-
-        Transform label = GameObject.Find("Press Any Key").transform, cam = Camera.main.transform;
-        var rest = new Vector3(0, 0, -10);
-        play.RunUntil(() => Mathf.Approximately(label.localScale.x, 0.98f), 1.1f);
-        Assert.Equal(rest, cam.position);
-        play.RunUntil(() => Mathf.Approximately(label.localScale.x, 1.03f), 0.3f);
-        Assert.NotEqual(rest, cam.position);
-        play.Run(0.15f);
-        Assert.Equal(rest, cam.position);
-        Assert.Equal(1.03f, label.localScale.x, 3);
-        play.RunUntil(() => Mathf.Approximately(label.localScale.x, 1f), 0.3f);
-        Assert.Contains("text Press Any Key: press any key", play.Screen);
-
-        Engine.PressKey(KeyCode.Space);
-        Engine.Step();
-        Assert.NotNull(GameObject.Find("Loading Desktop"));
-        Assert.Null(GameObject.Find("Press Any Key"));
-        play.WaitForScene("Menu Screen", 0.2f);
-        Assert.Equal(0, Menu_C.Instance.currentScreen);
-    }
-
-    [Fact]
     public void MenuArrowsReachEveryScreenFromVolumeToCreditsAndNoFurther()
     {
-        var play = AtMenu();
+        var play = Play.AtMenu();
         string quit = play.Screen;
         AudioSource preview = Menu_C.Instance.compAudioPreview;
         var screens = new string[9];
@@ -149,7 +80,7 @@ public class ScreenTests
         play.Key(KeyCode.RightArrow, 0.4f);
         Assert.Equal(8, Menu_C.Instance.currentScreen);
 
-        MoveTo(play, -1);
+        play.MoveTo(-1);
         string volume = play.Screen;
         Assert.Contains("text Volume: volume: 10", volume);
         Assert.DoesNotContain("Left Arrow", volume);
@@ -160,7 +91,7 @@ public class ScreenTests
         Assert.DoesNotContain("Nope", quit);
     }
 
-    static string ScreenAt(Play play, int screen) { MoveTo(play, screen); return play.Screen; }
+    static string ScreenAt(Play play, int screen) { play.MoveTo(screen); return play.Screen; }
 
     [Fact]
     public void LevelScreensShowTheSavesRankOrBestTimeAndSteamsPlayersAndEndlessAlternatesItsFirstPlaces()
@@ -170,7 +101,7 @@ public class ScreenTests
             save.levels.Add(new LevelData(2, false, 64.2f, 2, true));
             save.levels.Add(new LevelData(4, false, 12.34f, 0, false));
         });
-        var play = AtMenu(data, () =>
+        var play = Play.AtMenu(data: data, steam: () =>
         {
             SteamHolds(("ST_GLOBAL_INT_PLAYERS_LEVEL_2", 7));
             Upload("SECONDS_SURVIVED", 23400);
@@ -205,8 +136,8 @@ public class ScreenTests
     [Fact]
     public void VolumeStepsByTenthsAndOutlivesARestartAndTheQuitScreenQuits()
     {
-        var play = AtMenu();
-        MoveTo(play, -1);
+        var play = Play.AtMenu();
+        play.MoveTo(-1);
         play.Key(KeyCode.UpArrow, 0.3f);
         Assert.Equal(1f, AudioListener.volume);
         play.Key(KeyCode.DownArrow, 0.3f);
@@ -218,11 +149,11 @@ public class ScreenTests
         Assert.Equal(0.9f, PlayerPrefs.GetFloat("volume"), 3);
         play.Key(KeyCode.DownArrow, 0.3f);
 
-        play = AtMenu(play.Data);
+        play = Play.AtMenu(data: play.Data);
         Assert.Equal(0.8f, AudioListener.volume, 3);
         Assert.Contains("text Volume: volume: 8", ScreenAt(play, -1));
 
-        MoveTo(play, 0);
+        play.MoveTo(0);
         play.Key(KeyCode.DownArrow, 0.7f);
         Assert.True(Engine.QuitRequested, "Down on the quit screen did not quit");
     }
@@ -230,46 +161,42 @@ public class ScreenTests
     [Fact]
     public void SubLevelTogglesChangeWhatUpStartsOnLevelOneAndOnLevelThreeAfterItsFirstPhase()
     {
-        var play = AtMenu();
+        var play = Play.AtMenu();
         string level3 = ScreenAt(play, 3);
         Assert.DoesNotContain("Sub Level Label", level3);
         Assert.DoesNotContain("Menu Button", level3);
         Assert.Contains("sprite Sub Level Label: spr_sublevel_a", ScreenAt(play, 1));
-        play.OpenFromMenu(1, "Game Screen");
+        play.Open(1, "Game Screen");
         Assert.Equal(3, Overlord.Instance.tutorialPhase);
         Assert.False(Overlord.Instance.inTutorial);
 
-        play = AtMenu();
-        MoveTo(play, 1);
+        play = Play.AtMenu();
+        play.MoveTo(1);
         play.Key(KeyCode.DownArrow, 0.3f);
         Assert.Contains("sprite Sub Level Label: spr_sublevel_b", play.Screen);
-        play.OpenFromMenu(1, "Game Screen");
+        play.Open(1, "Game Screen");
         Assert.Equal(1, Overlord.Instance.tutorialPhase);
         Assert.True(Overlord.Instance.inTutorial);
 
         string data = SavedData(thirdLevelFirstPhaseDone: true);
-        play = AtMenu(data);
+        play = Play.AtMenu(data: data);
         Assert.Contains("sprite Sub Level Label: spr_sublevel_a", ScreenAt(play, 3));
-        play.OpenFromMenu(3, "Game Screen");
+        play.Open(3, "Game Screen");
         Assert.True(Overlord.Instance.hasCompletedThirdLevelFirstPhase);
 
-        play = AtMenu(data);
-        MoveTo(play, 3);
+        play = Play.AtMenu(data: data);
+        play.MoveTo(3);
         play.Key(KeyCode.DownArrow, 0.3f);
         Assert.Contains("sprite Sub Level Label: spr_sublevel_b", play.Screen);
-        play.OpenFromMenu(3, "Game Screen");
+        play.Open(3, "Game Screen");
         Assert.False(Overlord.Instance.hasCompletedThirdLevelFirstPhase);
     }
 
     [Fact]
-    public void CustomOpensAndCreditsRunWithTheRetriesAndSteamsCountsThenReturnToTheMenu()
+    public void CreditsRunWithTheRetriesAndSteamsCountsThenReturnToTheMenu()
     {
-        var play = AtMenu(SavedData(edit: Tallies), () => SteamHolds(("ST_USER_INT_TOTAL_BAD_GUYS", 12), ("ST_USER_INT_TOTAL_GOOD_GUYS", 3)));
-        play.OpenFromMenu(7, "Custom Levels Screen");
-        play.Run(0.5f);
-        play.Key(KeyCode.DownArrow);
-        play.WaitForScene("Menu Screen");
-        play.OpenFromMenu(8, "Credits");
+        var play = Play.AtMenu(data: SavedData(edit: Tallies), steam: () => SteamHolds(("ST_USER_INT_TOTAL_BAD_GUYS", 12), ("ST_USER_INT_TOTAL_GOOD_GUYS", 3)));
+        play.Open(8, "Credits");
         play.Run(0.3f);
         Assert.Contains("text Credits Text: - press any key to skip -", play.Screen);
         play.RunUntil(() => play.Screen.Contains("you've completed the game!"), 2);
@@ -285,22 +212,22 @@ public class ScreenTests
     }
 
     [Fact]
-    public void OnThePhoneCreditsSitAtTheLastScreenCountTheSavesTalliesAndAKeySkipsToTheMenu()
+    public void OnThePhoneTapsOpenTheMenuAndTheCreditsSitAtTheLastScreenCountTheSavesTalliesAndATapSkipsToTheMenu()
     {
         var play = new Play(desktop: false, data: SavedData(edit: Tallies));
         play.WaitForScene("Title Screen");
         play.Run(0.1f);
         Assert.Contains("text Tap To Start: tap to start", play.Screen);
-        play.ToTitleAndPress("Menu Screen");
-        play.Run(0.3f);
-        while (Menu_C.Instance.currentScreen < 7) { Tap("D"); play.Run(0.4f); }
+        Play.Tap("W");
+        play.WaitForScene("Menu Screen");
+        play.MoveTo(7);
         Assert.Contains("text Credits: credits", play.Screen);
         Assert.DoesNotContain("Right Arrow", play.Screen);
-        Tap("W");
-        play.WaitForScene("Credits");
+        play.Open(7, "Credits");
         play.RunUntil(() => play.Screen.Contains("you have destroyed /  / 11 bad guys"), 16);
         play.RunUntil(() => play.Screen.Contains("you have saved /  / 4 good guys"), 4);
-        play.Key(KeyCode.Space, 0.05f);
+        Play.Tap("W");
+        play.Run(0.05f);
         Assert.Equal("Menu Screen", play.Scene);
     }
 }

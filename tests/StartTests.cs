@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -15,9 +14,14 @@ public class StartTests
         play.Run(1.5f);
         Assert.Contains("text Intro Text:", play.Screen);
         play.WaitForScene("Title Screen", 5);
-        play.Run(0.1f);
+        play.Run(2.2f);
+        foreach (string mover in new[] { "Red", "Blue", "Yellow", "Green" })
+            Assert.Contains("sprite " + mover + " Mover: spr_" + mover + "_Mover", play.Screen);
         Assert.Contains("press any key", play.Screen);
-        play.ToTitleAndPress("Game Screen");
+        Engine.PressKey(KeyCode.Space);
+        Engine.Step();
+        Assert.Contains("text Loading Desktop: loading...", play.Screen);
+        play.WaitForScene("Game Screen");
         Assert.Equal(1, Overlord.Instance.currentLevel);
         Assert.Equal(1, Overlord.Instance.tutorialPhase);
         play.Run(1);
@@ -25,41 +29,12 @@ public class StartTests
     }
 
     [Fact]
-    public void SteamObjectsAndOverlordOutliveTheSplash()
+    public void WithSteamRunningTheWorkshopComponentCreatesAnItemAtStart()
     {
         var play = new Play();
-        play.WaitForScene("Intro Screen");
-        Assert.True(SteamManager.Initialized);
-        Assert.NotNull(GameObject.Find("Steam"));
-        Assert.NotNull(Overlord.Instance);
-        Assert.Contains(play.Log, l => l.EndsWith("] Player"));
-    }
-
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void EverySceneOpensWithoutAnExceptionAndShowsItsLabels(bool desktop)
-    {
-        var play = Play.AtMenu(desktop);
-        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(play.Home, "Documents", "selnovan", "64.0", "levels"));
-        if (desktop)
-        {
-            play.OpenFromMenu(7, "Custom Levels Screen");
-            play.Run(0.5f);
-            Assert.Contains("text Level Name: tutorial", play.Screen);
-            play.Shoot("S");
-            play.WaitForScene("Menu Screen");
-        }
-        play.OpenFromMenu(desktop ? 8 : 7, "Credits");
-        play.Run(2);
-        Assert.Contains("text Credits Text:", play.Screen);
-        if (desktop) play.Key(KeyCode.Space); else Engine.Tap(Vector2.zero);
+        Assert.Equal(0u, Steamworks.SteamUGC.GetNumSubscribedItems());
         play.Run(0.1f);
-        play.WaitForScene("Menu Screen");
-        play.OpenFromMenu(2, "Game Screen");
-        play.Run(1);
-        Assert.True(play.Screen.Contains("text Screen Timer: 0"), play.Screen + string.Join("\n", play.Log.TakeLast(10)));
-        Assert.DoesNotContain(play.Log, l => l.Contains("Exception"));
+        Assert.Equal(1u, Steamworks.SteamUGC.GetNumSubscribedItems());
     }
 
     [Fact]

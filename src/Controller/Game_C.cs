@@ -111,7 +111,6 @@ namespace Controller
             Initialize();
 
             // A new run of retries in a row starts each time the level is entered.
-            Overlord.Instance.levelBeingPlayed = Overlord.Instance.currentLevel;
             Overlord.Instance.numberOfTimesBeingPlayed = 0;
 
             AudioListener.volume = PlayerPrefs.GetFloat("volume", 1f);

@@ -71,7 +71,8 @@ namespace Controller
 	void Check_For_Input ()
 	{
 		// Touch devices read only the on-screen pad. Desktop reads the keyboard, the gamepad buttons
-		// and the axes; only the gamepad paths record into the level file.
+		// and the axes; the recorder takes its patterns and toggles from the keyboard, and only the
+		// stick records bad guys into the level file.
 		if (!Overlord.Instance.isDesktop)
 		{
 			CheckForDPadInput();

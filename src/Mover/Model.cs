@@ -80,6 +80,7 @@ namespace Mover
             }
             else
             {
+                Game_C.Instance.ResetCombos();
                 Event_C.Instance.On_Game_Lost(gameObject, direction);
 
                 // A loss is ignored after a win (level 5's cinematic keeps spawning), so the

@@ -102,10 +102,8 @@ namespace Player
                     }
                     break;
                 case Enums.Direction.Down:
-                    if (menu.goMenuButton.activeInHierarchy)
-                    {
-                        menu.ToggleLevel(true);
-                    }
+                    // ToggleLevel decides by the screen: quit, volume, or a sub-level.
+                    menu.ToggleLevel(true);
                     break;
             }
         }
@@ -180,6 +178,7 @@ namespace Player
 
             if (mover.type == Enums.MoverType.Friend)
             {
+                Game_C.Instance.ResetCombos();
                 Event_C.Instance.On_Game_Lost(mover.gameObject, dir, true);
                 return;
             }

@@ -69,6 +69,8 @@ namespace UnityEngine
             Time.Advance(FrameTime);
             Input.NextFrame();
             AudioSource.Advance(FrameTime);
+            // Coroutines started during this frame's Start and Update resume on the next frame.
+            List<Coroutine> waiting = coroutines.ToList();
 
             List<Behaviour> live = Behaviours().ToList();
             foreach (Behaviour b in live)
@@ -76,7 +78,7 @@ namespace UnityEngine
             foreach (Behaviour b in live)
                 if (b.started && Eligible(b)) Call(b, "Update");
 
-            foreach (Coroutine c in coroutines.ToList())
+            foreach (Coroutine c in waiting)
             {
                 if (c.done) continue;
                 if (c.owner == null || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
