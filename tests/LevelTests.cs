@@ -48,7 +48,7 @@ public class LevelTests
         play.RunUntil(() => Game_C.Instance.hasLost, 20);
         play.Run(1.5f);
         Assert.Contains("text Best Time Label: best time", play.Screen);
-        Assert.Contains("text Best Time: " + best.ToString("00.0"), play.Screen);
+        Assert.Equal(best.ToString("00.0"), Event_C.Instance.textBestTimeAmount.text);
     }
 
     [Fact]
