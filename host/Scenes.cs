@@ -302,7 +302,7 @@ public static class Scenes
         gui.goWallsEnding = Obj("Walls Ending", null, 0, 0, false);
         Rend(gui.goWallsEnding, "spr_walls_ending");
         gui.messageLabel = Label("Message Label", ui, null, true, 0, 200, false);
-        gui.textNewRecord = Label("Record Label", ui, "new_record", false);
+        gui.textNewRecord = Label("Record Label", gui.goTimerInfo.transform, "new_record", false);
         gui.textLoading = Label("Loading Label", ui, null, false);
         Label("Streak Label", ui, "streak", true, -220, 0);
         Label("Streak Number Label", ui, null, true, -220, -275);
