@@ -164,7 +164,6 @@ public static class Scenes
         splash.logoImage = logo.AddComponent<Image>();
         splash.sprSplashWithIcon = Spr("spr_splash_icon");
         splash.sprSplashWithIconAndWords = Spr("spr_splash_icon_words");
-        splash.sprSplashWithWords = Spr("spr_splash_words");
         splash.sprPublishersLogos = Spr("spr_publishers");
         splash.sndSplash = Clip("snd_splash", 0.3f);
     }
@@ -197,7 +196,6 @@ public static class Scenes
         Rend(tc.goLogo, "spr_logo");
         tc.goWalls = Obj("Walls");
         Rend(tc.goWalls, "spr_walls");
-        tc.sprBGRed = Spr("spr_bg_red"); tc.sprBGYellow = Spr("spr_bg_yellow"); tc.sprBGBlue = Spr("spr_bg_blue"); tc.sprBGGreen = Spr("spr_bg_green");
         var desktop = Obj("Desktop");
         var mobile = Obj("Mobile");
         tc.goLabelDesktop = Label("Press Any Key", desktop.transform, "press_any_key", true, 0, -30).gameObject;
@@ -245,7 +243,6 @@ public static class Scenes
             else if (menu.currentScreen == 8) menu.GoToCreditsScreen();
             else menu.GoToGameScreen();
         });
-        menu.goLocked2 = Obj("Locked 2"); menu.goLocked3 = Obj("Locked 3");
         menu.goLoading = Label("Loading", null, "loading").gameObject; menu.goLoading.SetActive(false);
         menu.goCredits = Label("Credits", null, "credits").gameObject;
         menu.goCustom = Label("Custom", null, "custom").gameObject;
@@ -361,29 +358,19 @@ public static class Scenes
         game.goLoadingVertical = Label("Loading Vertical", ui, "loading").gameObject;
         game.goBlinkingLayer = Obj("Blinking Layer", null, 0, 0, false);
         Rend(game.goBlinkingLayer, "spr_blinking_layer");
-        game.closedSFX = Clip("snd_closed", 0.3f);
-        game.goTopRect = Obj("Top Rect", ui, 0, 300);
-        game.goBottomRect = Obj("Bottom Rect", ui, 0, -300);
-        game.goTopMessage = Label("Top Message", ui).gameObject;
-        game.goBotMessage = Label("Bottom Message", ui).gameObject;
         game.goLevelCleared = Label("Level Cleared", ui, "level_cleared", true, 0, 0, false).gameObject;
         game.goLevelSaved = Label("Level Saved", ui, "level_saved", true, 0, 0, false).gameObject;
         game.sprCloseLeft = Spr("spr_walls_close_left"); game.sprCloseTop = Spr("spr_walls_close_top");
         game.sprCloseRight = Spr("spr_walls_close_right"); game.sprCloseDown = Spr("spr_walls_close_down");
-        game.sprAllOpen = Spr("spr_walls_open");
         game.loadingYourSongs = Label("Loading Your Songs", ui, null, false);
         game.noSongFound = Label("No Song Found", ui, "no_song_found", false);
         game.goEndingEffect = Obj("Ending Effect", null, 0, 0, false);
         Rend(game.goEndingEffect, "spr_ending_effect");
-        game.sprInitialEffect = Spr("spr_effect_initial"); game.sprMidEffect = Spr("spr_effect_mid");
-        game.sprLargeEffect = Spr("spr_effect_large"); game.sprFullEffect = Spr("spr_effect_full");
         game.sprWhiteAreaNormal = Spr("spr_white_area"); game.sprWhiteAreaRotated = Spr("spr_white_area_rotated");
         game.goLeftArrowBorder = Obj("Left Arrow Border", null, -15, 0);
         Rend(game.goLeftArrowBorder, "spr_arrow_border").color = new Color(1, 1, 1, 0);
         game.goUpArrowBorder = Obj("Up Arrow Border", null, 0, 15);
         Rend(game.goUpArrowBorder, "spr_arrow_border").color = new Color(1, 1, 1, 0);
-        game.goBackgroundWallsEnding = Obj("Background Walls Ending");
-        game.sprBackgroundEnding2 = Spr("spr_bg_ending_2");
         game.goAutomaticShooterContainers = Obj("Automatic Shooters", null, 0, 0, false);
         var shooter = Obj("Automatic Shooter", game.goAutomaticShooterContainers.transform);
         float[,] corners = { { -60, 40 }, { 60, 40 }, { 60, -40 }, { -60, -40 } };
@@ -396,9 +383,7 @@ public static class Scenes
         shooter.AddComponent<AutomaticShooter>();
 
         var events = Obj("Events").AddComponent<Event_C>();
-        events.canvas = canvas;
         events.goWalls = walls;
-        events.goEscenario = Obj("Escenario");
         events.goArrows = Obj("Arrows", null, 0, 0, false);
         foreach (var (name, x) in new[] { ("Again", 20f), ("Menu", -20f) })
         {
@@ -447,8 +432,6 @@ public static class Scenes
             Rend(Obj("Wall", screen.transform), "spr_walls_top_bot");
             if (i == 0) custom.goFirstScreen = screen;
         }
-        custom.sprWallTopBot = Spr("spr_walls_top_bot");
-        custom.sprWallLeftRightBot = Spr("spr_walls_left_right_bot");
         custom.sprWallLeftTopBot = Spr("spr_walls_left_top_bot");
         // The arrows start hidden: CustomScreen shows the ones the screen has.
         custom.goLeftArrow = Obj("Left Arrow", null, -25, 0, false); Rend(custom.goLeftArrow, "spr_arrow_left");
