@@ -5,22 +5,17 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Renderer : Behaviour
-    {
-        public int sortingOrder;
-    }
+    public class Renderer : Behaviour { }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public Color backgroundColor;
         public static Camera main =>
             Engine.objects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 
@@ -41,37 +36,19 @@ namespace UnityEngine
 
     public class Canvas : Behaviour { }
 
-    /// <summary>Keeps the parameters and triggers it is given; plays no clips. onTrigger lets the host fire a clip's events.</summary>
+    /// <summary>Plays no clips and keeps no parameters; onTrigger lets the host fire a clip's events.</summary>
     public class Animator : Behaviour
     {
-        Dictionary<string, object> parameters = new Dictionary<string, object>();
-        HashSet<string> triggers = new HashSet<string>();
         public float speed = 1f;
         public Action<Animator, string> onTrigger;
 
-        internal override void ResetForClone(GameObject g)
-        {
-            base.ResetForClone(g);
-            parameters = new Dictionary<string, object>(parameters);
-            triggers = new HashSet<string>(triggers);
-        }
-
-        public void SetTrigger(string name) { triggers.Add(name); onTrigger?.Invoke(this, name); }
-        public void ResetTrigger(string name) => triggers.Remove(name);
-        public bool IsTriggerSet(string name) => triggers.Contains(name);
-        public void SetInteger(string name, int v) => parameters[name] = v;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-        public void SetBool(string name, bool v) => parameters[name] = v;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetFloat(string name, float v) => parameters[name] = v;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void Play(string stateName) => parameters["state"] = stateName;
+        public void SetTrigger(string name) => onTrigger?.Invoke(this, name);
+        public void SetInteger(string name, int v) { }
     }
 
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
         internal virtual float? Intersect(Vector2 origin, Vector2 dir) => null;
         internal virtual bool Contains(Vector2 p) => false;
     }
@@ -112,38 +89,15 @@ namespace UnityEngine
         }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-
-        float R => radius * Math.Max(Math.Abs(transform.lossyScale.x), Math.Abs(transform.lossyScale.y));
-        Vector2 Center => (Vector2)transform.position + offset;
-        internal override bool Contains(Vector2 p) => Vector2.Distance(p, Center) <= R;
-        internal override float? Intersect(Vector2 o, Vector2 d)
-        {
-            Vector2 m = o - Center;
-            float b = Vector2.Dot(m, d), c = m.sqrMagnitude - R * R;
-            if (c <= 0) return 0;
-            float disc = b * b - c;
-            if (b > 0 || disc < 0) return null;
-            return -b - (float)Math.Sqrt(disc);
-        }
-    }
-
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
-        public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Mover", "Arrow", "dpad" };
         public static int NameToLayer(string name) => Array.IndexOf(names, name) is int i && i >= 0 && name != "" ? i : -1;
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
         public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 
@@ -166,7 +120,7 @@ namespace UnityEngine
                 if (t.HasValue && t.Value <= distance && t.Value < bestT)
                 {
                     bestT = t.Value;
-                    best = new RaycastHit2D { collider = c, distance = t.Value, point = origin + d * t.Value };
+                    best = new RaycastHit2D { collider = c };
                 }
             }
             return best;
