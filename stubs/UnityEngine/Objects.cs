@@ -8,9 +8,7 @@ using System.Reflection;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
     public class Object
     {
@@ -26,7 +24,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !(o == null);
         public override bool Equals(object o) => o is Object obj ? this == obj : o == null && this == null;
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
@@ -38,7 +35,6 @@ namespace UnityEngine
             else if (o is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; Engine.StopCoroutinesOf(c); }
             else o.destroyed = true;
         }
-        public static void Destroy(Object o, float t) => Destroy(o);
 
         public static void DontDestroyOnLoad(Object o)
         {
@@ -54,16 +50,6 @@ namespace UnityEngine
             if (original is Component c) return c.gameObject.Clone(null).GetComponent(c.GetType()) as T;
             return (T)original.ShallowCopy();
         }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T t = Instantiate(original);
-            GameObject g = t as GameObject ?? (t as Component)?.gameObject;
-            g?.transform.SetParent(parent, false);
-            return t;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
@@ -71,27 +57,22 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfField = true;
         internal bool persistent;
-        internal string sceneName;
         public string tag = "Untagged";
         public int layer;
         public Transform transform { get; private set; }
-        public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
             transform = new RectTransform();
             transform.Attach(this);
             this.components.Add(transform);
-            sceneName = Engine.activeScene;
             Engine.objects.Add(this);
             foreach (Type t in components) AddComponent(t);
         }
 
         public bool activeSelf => activeSelfField;
         public bool activeInHierarchy => !destroyed && activeSelfField && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public UnityEngine.SceneManagement.Scene scene => new UnityEngine.SceneManagement.Scene(persistent ? "DontDestroyOnLoad" : sceneName);
 
         public void SetActive(bool value)
         {
@@ -116,7 +97,6 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type t) => components.FirstOrDefault(t.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -129,8 +109,6 @@ namespace UnityEngine
             list.AddRange(g.components.OfType<T>());
             foreach (Transform child in g.transform.children.ToList()) Collect(child.gameObject, includeInactive, list);
         }
-
-        public bool CompareTag(string t) => tag == t;
 
         /// <summary>Calls the named method on every script of this object, whatever its access, as the engine does.</summary>
         public void SendMessage(string methodName, object value = null)
@@ -147,7 +125,6 @@ namespace UnityEngine
             Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 
         internal void MarkPersistent()
         {
@@ -210,17 +187,11 @@ namespace UnityEngine
         internal bool awoken, started;
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
-        public string tag { get => owner.tag; set => owner.tag = value; }
         public override string name { get => owner.name; set => owner.name = value; }
         internal void Attach(GameObject g) => owner = g;
         internal virtual void ResetForClone(GameObject g) { owner = g; awoken = false; started = false; destroyed = false; }
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type t) => owner.GetComponent(t);
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-        public bool CompareTag(string t) => owner.tag == t;
-        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -239,7 +210,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled => enabledField && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -259,7 +229,6 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() => Engine.StopCoroutinesOf(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -271,7 +240,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles;
 
         public Transform parent { get => parentField; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 world = position, worldAngles = eulerAngles;
@@ -292,12 +260,9 @@ namespace UnityEngine
             get => parentField == null ? localEulerAngles : parentField.eulerAngles + localEulerAngles;
             set => localEulerAngles = parentField == null ? value : value - parentField.eulerAngles;
         }
-        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
-        public Quaternion localRotation { get => Quaternion.Euler(localEulerAngles); set => localEulerAngles = value.eulerAngles; }
         public Vector3 lossyScale => parentField == null ? localScale : Scale(parentField.lossyScale, localScale);
         static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
-        public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public Transform Find(string path)
         {
@@ -309,15 +274,10 @@ namespace UnityEngine
             }
             return t;
         }
-        public void Translate(Vector3 v) => localPosition += v;
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
-    public class RectTransform : Transform
-    {
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector2 sizeDelta;
-    }
+    public class RectTransform : Transform { }
 
     public class YieldInstruction { }
 
@@ -326,8 +286,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-
-    public class WaitForEndOfFrame : YieldInstruction { }
 
     /// <summary>A running coroutine: a stack of iterators, so a yielded IEnumerator runs nested.</summary>
     public sealed class Coroutine : YieldInstruction
