@@ -11,29 +11,25 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => (float)Engine.RealTime;
         public static int frameCount { get; private set; }
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             unscaledTime += dt;
             time += deltaTime;
         }
-        internal static void Reset() { timeScale = 1; deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; }
+        internal static void Reset() { timeScale = 1; deltaTime = time = unscaledTime = 0; frameCount = 0; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
 
     public struct Touch
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     public static class Input
@@ -41,32 +37,23 @@ namespace UnityEngine
         internal static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
         internal static readonly List<Vector2> pendingTouches = new List<Vector2>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static HashSet<KeyCode> down = new HashSet<KeyCode>();
         static Touch[] touchList = new Touch[0];
 
         internal static void NextFrame()
         {
-            up = new HashSet<KeyCode>(held.Where(k => !pendingKeys.Contains(k)));
-            held = new HashSet<KeyCode>(pendingKeys);
             down = new HashSet<KeyCode>(pendingKeys);
             pendingKeys.Clear();
-            touchList = pendingTouches.Select((p, i) => new Touch { position = p, phase = TouchPhase.Began, fingerId = i }).ToArray();
+            touchList = pendingTouches.Select(p => new Touch { position = p, phase = TouchPhase.Began }).ToArray();
             pendingTouches.Clear();
         }
-        internal static void Reset() { pendingKeys.Clear(); pendingTouches.Clear(); axes.Clear(); down.Clear(); held.Clear(); up.Clear(); touchList = new Touch[0]; }
+        internal static void Reset() { pendingKeys.Clear(); pendingTouches.Clear(); axes.Clear(); down.Clear(); touchList = new Touch[0]; }
 
         public static bool anyKeyDown => down.Count > 0 || touchList.Length > 0;
-        public static bool anyKey => held.Count > 0;
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
-        public static bool GetKey(KeyCode k) => held.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => up.Contains(k);
         public static float GetAxis(string axis) => axes.TryGetValue(axis, out float v) ? v : 0f;
         public static float GetAxisRaw(string axis) => GetAxis(axis);
         public static Touch[] touches => touchList;
-        public static int touchCount => touchList.Length;
-        public static Touch GetTouch(int i) => touchList[i];
-        public static Vector3 mousePosition => Vector3.zero;
-        public static bool GetMouseButtonDown(int b) => false;
     }
 
     public static class Debug
@@ -77,7 +64,7 @@ namespace UnityEngine
         public static void LogError(object message) => Engine.Output(Stamp("ERROR " + message));
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+    public enum RuntimePlatform { OSXPlayer, Android, LinuxPlayer }
 
     public enum SystemLanguage
     {
@@ -93,7 +80,6 @@ namespace UnityEngine
         public static string persistentDataPath { get { Directory.CreateDirectory(Engine.DataPath); return Engine.DataPath; } }
         public static RuntimePlatform platform => Engine.Platform;
         public static SystemLanguage systemLanguage => Engine.Language;
-        public static bool isMobilePlatform => Engine.Platform == RuntimePlatform.Android || Engine.Platform == RuntimePlatform.IPhonePlayer;
         public static void Quit() { Debug.Log("Application.Quit"); Engine.QuitRequested = true; }
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
     }
@@ -103,7 +89,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1280, height = 720;
-        public static bool fullScreen;
     }
 
     /// <summary>Kept in playerprefs.json under Engine.DataPath.</summary>
@@ -120,14 +105,7 @@ namespace UnityEngine
         static Dictionary<string, JsonElement> V { get { if (values == null) Load(); return values; } }
         static void Set(string key, object v) { V[key] = JsonSerializer.SerializeToElement(v); Save(); }
         public static void SetFloat(string key, float v) => Set(key, v);
-        public static void SetInt(string key, int v) => Set(key, v);
-        public static void SetString(string key, string v) => Set(key, v);
         public static float GetFloat(string key, float def = 0f) => V.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : def;
-        public static int GetInt(string key, int def = 0) => V.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.Number ? e.GetInt32() : def;
-        public static string GetString(string key, string def = "") => V.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.String ? e.GetString() : def;
-        public static bool HasKey(string key) => V.ContainsKey(key);
-        public static void DeleteKey(string key) { V.Remove(key); Save(); }
-        public static void DeleteAll() { V.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Engine.DataPath);
@@ -139,15 +117,12 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
-        public static string ToJson(object obj, bool prettyPrint) =>
-            JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(options) { WriteIndented = prettyPrint });
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
     }
 
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get; internal set; }
     }
 
     public class Font : Object { }
@@ -171,7 +146,7 @@ namespace UnityEngine
             string file = Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path));
             if (file == null) return null;
             string name = Path.GetFileNameWithoutExtension(file);
-            if (type == typeof(TextAsset)) { byte[] b = File.ReadAllBytes(file); return new TextAsset { name = name, bytes = b, text = File.ReadAllText(file) }; }
+            if (type == typeof(TextAsset)) return new TextAsset { name = name, text = File.ReadAllText(file) };
             if (type == typeof(AudioClip)) return AudioClip.Decode(name, File.ReadAllBytes(file), Path.GetExtension(file));
             if (type == typeof(Sprite)) return new Sprite { name = name };
             if (type == typeof(Font)) return new Font { name = name };
@@ -179,17 +154,15 @@ namespace UnityEngine
         }
     }
 
-    public enum AudioType { UNKNOWN, ACC, AIFF, IT, MOD, MPEG, OGGVORBIS, S3M, WAV, XM, XMA, VAG, AUDIOQUEUE }
+    public enum AudioType { UNKNOWN, OGGVORBIS }
 
     /// <summary>Reads file:/// URLs (the only kind this machine can reach) at once.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         public string url { get; }
         public byte[] bytes { get; }
-        public string error { get; }
         public bool isDone => true;
         public float progress => 1f;
-        public string text => bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes);
 
         public WWW(string url)
         {
@@ -201,13 +174,12 @@ namespace UnityEngine
                 while (path.StartsWith("//")) path = path.Substring(1);
                 bytes = File.ReadAllBytes(path);
             }
-            catch (Exception e) { error = e.Message; Debug.LogError("WWW " + url + ": " + e.Message); }
+            catch (Exception e) { Debug.LogError("WWW " + url + ": " + e.Message); }
         }
 
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType type) =>
-            bytes == null ? null : AudioClip.Decode(Path.GetFileNameWithoutExtension(url), bytes, type == AudioType.OGGVORBIS ? ".ogg" : type == AudioType.WAV ? ".wav" : Path.GetExtension(url));
+            bytes == null ? null : AudioClip.Decode(Path.GetFileNameWithoutExtension(url), bytes, type == AudioType.OGGVORBIS ? ".ogg" : Path.GetExtension(url));
         public AudioClip GetAudioClip(bool threeD = false) => GetAudioClip(threeD, false, AudioType.UNKNOWN);
         public AudioClip GetAudioClipCompressed(bool threeD = false) => GetAudioClip(threeD);
-        public void Dispose() { }
     }
 }
