@@ -1,4 +1,4 @@
-// Stand-in for the engine's audio: clips hold samples (WAV read here, OGG through NVorbis); sources play them in real time.
+// Stand-in for the engine's audio: clips hold samples (OGG read through NVorbis); sources play them in real time.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,13 +22,8 @@ namespace UnityEngine
             Array.Copy(values, 0, data, offsetSamples * channels, Math.Min(values.Length, data.Length - offsetSamples * channels));
             return true;
         }
-        public bool GetData(float[] values, int offsetSamples)
-        {
-            Array.Copy(data, offsetSamples * channels, values, 0, Math.Min(values.Length, data.Length - offsetSamples * channels));
-            return true;
-        }
 
-        /// <summary>A clip from a file's bytes: PCM WAV, or OGG Vorbis through NVorbis; null when they can't be read.</summary>
+        /// <summary>A clip from an OGG Vorbis file's bytes, through NVorbis; null (the error logged) for any other file.</summary>
         internal static AudioClip Decode(string name, byte[] bytes, string extension)
         {
             try
@@ -46,44 +41,13 @@ namespace UnityEngine
                         return clip;
                     }
                 }
-                return DecodeWav(name, bytes);
+                throw new InvalidDataException("not a WAV file");
             }
             catch (Exception e)
             {
                 Debug.LogError("Audio '" + name + "' could not be decoded: " + e.Message);
                 return null;
             }
-        }
-
-        static AudioClip DecodeWav(string name, byte[] b)
-        {
-            if (b.Length < 12 || b[0] != 'R' || b[1] != 'I' || b[8] != 'W') throw new InvalidDataException("not a WAV file");
-            int pos = 12, channels = 1, rate = 44100, bits = 16;
-            while (pos + 8 <= b.Length)
-            {
-                string id = System.Text.Encoding.ASCII.GetString(b, pos, 4);
-                int size = BitConverter.ToInt32(b, pos + 4);
-                if (id == "fmt ")
-                {
-                    channels = BitConverter.ToInt16(b, pos + 10);
-                    rate = BitConverter.ToInt32(b, pos + 12);
-                    bits = BitConverter.ToInt16(b, pos + 22);
-                }
-                else if (id == "data")
-                {
-                    size = Math.Min(size, b.Length - pos - 8);
-                    int bytesPer = bits / 8, count = size / bytesPer;
-                    var clip = Create(name, count / channels, channels, rate, false);
-                    for (int i = 0; i < count; i++)
-                    {
-                        int o = pos + 8 + i * bytesPer;
-                        clip.data[i] = bits == 8 ? (b[o] - 128) / 128f : bits == 16 ? BitConverter.ToInt16(b, o) / 32768f : BitConverter.ToInt32(b, o) / 2147483648f;
-                    }
-                    return clip;
-                }
-                pos += 8 + size + (size & 1);
-            }
-            throw new InvalidDataException("WAV file without data");
         }
     }
 
@@ -103,8 +67,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool playOnAwake;
-        public bool mute;
 
         public bool isPlaying => isPlayingClip || oneShots.Count > 0;
         public float time
@@ -128,8 +90,6 @@ namespace UnityEngine
         }
         public void PlayScheduled(double dspTime) => Play();
         public void Stop() { isPlayingClip = false; position = 0; oneShots.Clear(); }
-        public void Pause() => isPlayingClip = false;
-        public void UnPause() { if (clip != null) { isPlayingClip = true; if (!playing.Contains(this)) playing.Add(this); } }
         public void PlayOneShot(AudioClip c, float volumeScale = 1f)
         {
             if (c == null) return;
