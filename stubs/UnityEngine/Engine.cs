@@ -182,7 +182,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; }
         public Scene(string name) { this.name = name; }
-        public bool IsValid() => !string.IsNullOrEmpty(name);
     }
 
     public static class SceneManager
@@ -197,7 +196,6 @@ namespace UnityEngine.SceneManagement
             Engine.pendingLoads.Add(op);
             return op;
         }
-        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
     }
 }
 
@@ -209,6 +207,5 @@ namespace UnityEngine
         internal int requestedAt;
         public bool allowSceneActivation = true;
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f;
     }
 }
