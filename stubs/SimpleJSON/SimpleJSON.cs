@@ -8,17 +8,16 @@ namespace SimpleJSON
 {
     public enum JSONNodeType { None, Null, Bool, Number, String, Array, Object }
 
-    /// <summary>One JSON value. Lookups that miss give an empty node (Tag None, Count 0, Value ""), never null.</summary>
+    /// <summary>One JSON value. Lookups that miss give an empty node (Count 0, Value ""), never null.</summary>
     public class JSONNode
     {
-        public JSONNodeType Tag { get; private set; }
         readonly string text;   // string content, number text, "true"/"false"/"null"
         readonly List<JSONNode> items;                               // array elements or object values
         readonly List<string> keys;                                  // object keys, parallel to items
 
         JSONNode(JSONNodeType tag, string text = "")
         {
-            Tag = tag; this.text = text;
+            this.text = text;
             if (tag == JSONNodeType.Array || tag == JSONNodeType.Object) items = new List<JSONNode>();
             if (tag == JSONNodeType.Object) keys = new List<string>();
         }
@@ -26,13 +25,6 @@ namespace SimpleJSON
         internal static JSONNode Empty() { return new JSONNode(JSONNodeType.None); }
         internal static JSONNode Make(JSONNodeType tag, string text = "") { return new JSONNode(tag, text); }
         internal void Add(string key, JSONNode value) { items.Add(value); if (keys != null) keys.Add(key); }
-
-        public bool IsArray => Tag == JSONNodeType.Array;
-        public bool IsObject => Tag == JSONNodeType.Object;
-        public bool IsString => Tag == JSONNodeType.String;
-        public bool IsNumber => Tag == JSONNodeType.Number;
-        public bool IsBool => Tag == JSONNodeType.Bool;
-        public bool IsNull => Tag == JSONNodeType.Null;
 
         public int Count { get { return items == null ? 0 : items.Count; } }
 
@@ -53,11 +45,6 @@ namespace SimpleJSON
             get { return items != null && index >= 0 && index < items.Count ? items[index] : Empty(); }
         }
 
-        public bool HasKey(string key) { return keys != null && keys.Contains(key); }
-
-        public IEnumerable<string> Keys { get { return keys ?? new List<string>(); } }
-        public IEnumerable<JSONNode> Children { get { return items ?? new List<JSONNode>(); } }
-
         /// <summary>A string's content or a number's / literal's text; "" for arrays, objects and missing nodes.</summary>
         public string Value { get { return text; } }
 
@@ -71,7 +58,6 @@ namespace SimpleJSON
         }
         public float AsFloat { get { return (float)AsDouble; } }
         public int AsInt { get { return (int)AsDouble; } }
-        public long AsLong { get { return (long)AsDouble; } }
         public bool AsBool
         {
             get
@@ -81,56 +67,9 @@ namespace SimpleJSON
                 return AsDouble != 0.0;
             }
         }
-
-        public static implicit operator string(JSONNode n) { return n == null ? null : n.Value; }
-
-        /// <summary>Compact JSON text of this node ("" for a missing node).</summary>
-        public override string ToString()
-        {
-            var sb = new StringBuilder();
-            Write(sb);
-            return sb.ToString();
-        }
-
-        void Write(StringBuilder sb)
-        {
-            switch (Tag)
-            {
-                case JSONNodeType.None: break;
-                case JSONNodeType.String: Quote(sb, text); break;
-                case JSONNodeType.Array:
-                    sb.Append('[');
-                    for (int i = 0; i < items.Count; i++) { if (i > 0) sb.Append(','); items[i].Write(sb); }
-                    sb.Append(']');
-                    break;
-                case JSONNodeType.Object:
-                    sb.Append('{');
-                    for (int i = 0; i < items.Count; i++)
-                    {
-                        if (i > 0) sb.Append(',');
-                        Quote(sb, keys[i]); sb.Append(':'); items[i].Write(sb);
-                    }
-                    sb.Append('}');
-                    break;
-                default: sb.Append(text); break;
-            }
-        }
-
-        static void Quote(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                int esc = "\"\\\n\r\t\b\f".IndexOf(c);
-                if (esc >= 0) sb.Append('\\').Append("\"\\nrtbf"[esc]);
-                else if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
-                else sb.Append(c);
-            }
-            sb.Append('"');
-        }
     }
 
-    /// <summary>Recursive-descent parser. Tolerates a byte-order mark, comments and trailing commas;
+    /// <summary>Recursive-descent parser. Tolerates a byte-order mark and trailing commas;
     /// throws FormatException on malformed text. Null or blank text gives an empty node.</summary>
     public static class JSON
     {
@@ -154,19 +93,7 @@ namespace SimpleJSON
 
         static void SkipSpace(string s, ref int pos)
         {
-            while (pos < s.Length)
-            {
-                char c = s[pos];
-                if (char.IsWhiteSpace(c)) pos++;
-                else if (c == '/' && pos + 1 < s.Length && s[pos + 1] == '/')
-                    while (pos < s.Length && s[pos] != '\n') pos++;
-                else if (c == '/' && pos + 1 < s.Length && s[pos + 1] == '*')
-                {
-                    int end = s.IndexOf("*/", pos + 2, StringComparison.Ordinal);
-                    pos = end < 0 ? s.Length : end + 2;
-                }
-                else break;
-            }
+            while (pos < s.Length && char.IsWhiteSpace(s[pos])) pos++;
         }
 
         static JSONNode ParseValue(string s, ref int pos)
