@@ -18,17 +18,12 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset, Linear,
-        InSine, OutSine, InOutSine,
-        InQuad, OutQuad, InOutQuad,
+        OutSine,
+        InQuad, OutQuad,
         InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart,
-        InQuint, OutQuint, InOutQuint,
-        InExpo, OutExpo, InOutExpo,
-        InCirc, OutCirc, InOutCirc,
-        InElastic, OutElastic, InOutElastic,
-        InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce
+        InQuart, OutQuart,
+        InQuint, OutQuint,
+        OutExpo,
     }
 
     /// <summary>A running tween. Created by the DO... shortcuts; starts on the next engine frame.</summary>
@@ -133,32 +128,11 @@ namespace DG.Tweening
         }
 
         /// <summary>Kills every tween whose target is the given object. Returns how many were killed.</summary>
-        public static int Kill(object target, bool complete = false)
+        public static int Kill(object target)
         {
             int count = 0;
             foreach (Tween t in tweens.ToArray())
-                if (t.active && ReferenceEquals(t.target, target)) { t.Kill(complete); count++; }
-            return count;
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            int count = 0;
-            foreach (Tween t in tweens.ToArray())
-                if (t.active) { t.Kill(complete); count++; }
-            return count;
-        }
-
-        public static bool IsTweening(object target)
-        {
-            foreach (Tween t in tweens) if (t.active && ReferenceEquals(t.target, target)) return true;
-            return false;
-        }
-
-        public static int TotalPlayingTweens()
-        {
-            int count = 0;
-            foreach (Tween t in tweens) if (t.active) count++;
+                if (t.active && ReferenceEquals(t.target, target)) { t.Kill(); count++; }
             return count;
         }
     }
@@ -166,24 +140,9 @@ namespace DG.Tweening
     /// <summary>Control of a single tween. Safe on null and on finished tweens.</summary>
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t == null || !t.active) return;
-            if (complete)
-            {
-                if (!t.started) t.Begin();
-                if (t.loops >= 0) t.completedLoops = Math.Max(t.completedLoops, t.loops - 1);
-                t.Apply(t.duration);
-                t.Finish();
-            }
-            t.active = false;
-        }
-
-        public static void Complete(this Tween t) { t.Kill(true); }
+        public static void Kill(this Tween t) { if (t != null) t.active = false; }
 
         public static bool IsActive(this Tween t) { return t != null && t.active; }
-
-        public static bool IsPlaying(this Tween t) { return t != null && t.active && t.started; }
     }
 
     /// <summary>Chained settings; all return the tween itself.</summary>
@@ -191,7 +150,7 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            if (t != null) t.ease = ease == Ease.Unset ? Ease.OutQuad : ease;
+            if (t != null) t.ease = ease;
             return t;
         }
 
@@ -211,12 +170,6 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             if (t != null) t.onComplete = action;
-            return t;
-        }
-
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            if (t != null) t.target = target;
             return t;
         }
     }
@@ -271,9 +224,6 @@ namespace DG.Tweening
         public static Tweener DOMoveY(this Transform t, float end, float duration)
         { return Float(t, () => t.position.y, y => { Vector3 p = t.position; p.y = y; t.position = p; }, end, duration); }
 
-        public static Tweener DOLocalMove(this Transform t, Vector3 end, float duration)
-        { return Vec(t, () => t.localPosition, v => t.localPosition = v, a => end, duration); }
-
         public static Tweener DOLocalMoveX(this Transform t, float end, float duration)
         { return Float(t, () => t.localPosition.x, x => { Vector3 p = t.localPosition; p.x = x; t.localPosition = p; }, end, duration); }
 
@@ -293,9 +243,6 @@ namespace DG.Tweening
         // Scale and rotation
         public static Tweener DOScale(this Transform t, Vector3 end, float duration)
         { return Vec(t, () => t.localScale, v => t.localScale = v, a => end, duration); }
-
-        public static Tweener DOScale(this Transform t, float end, float duration)
-        { return t.DOScale(new Vector3(end, end, end), duration); }
 
         /// <summary>Rotates to the given euler angles the short way round on each axis.</summary>
         public static Tweener DORotate(this Transform t, Vector3 end, float duration)
@@ -342,7 +289,7 @@ namespace DG.Tweening
         }
 
         // Killing by target
-        public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
+        public static int DOKill(this Component target) { return DOTween.Kill(target); }
     }
 
     /// <summary>The easing curves (standard Penner equations).</summary>
@@ -355,51 +302,18 @@ namespace DG.Tweening
         static float Out(float t, float p) { return 1f - Pow(1f - t, p); }
         static float InOut(float t, float p) { return t < 0.5f ? Pow(2f, p - 1f) * Pow(t, p) : 1f - Pow(-2f * t + 2f, p) / 2f; }
 
-        static float OutBounce(float t)
-        {
-            const float n = 7.5625f, d = 2.75f;
-            if (t < 1f / d) return n * t * t;
-            if (t < 2f / d) { t -= 1.5f / d; return n * t * t + 0.75f; }
-            if (t < 2.5f / d) { t -= 2.25f / d; return n * t * t + 0.9375f; }
-            t -= 2.625f / d; return n * t * t + 0.984375f;
-        }
-
         public static float Evaluate(Ease e, float t)
         {
             if (t <= 0f) return 0f;
             if (t >= 1f) return 1f;
-            const float c1 = 1.70158f, c2 = c1 * 1.525f, c3 = c1 + 1f, c4 = 2f * PI / 3f, c5 = 2f * PI / 4.5f;
             switch (e)
             {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1f - (float)Math.Cos(t * PI / 2f);
                 case Ease.OutSine: return (float)Math.Sin(t * PI / 2f);
-                case Ease.InOutSine: return -((float)Math.Cos(PI * t) - 1f) / 2f;
-                case Ease.InQuad: return In(t, 2); case Ease.OutQuad: case Ease.Unset: return Out(t, 2); case Ease.InOutQuad: return InOut(t, 2);
+                case Ease.InQuad: return In(t, 2); case Ease.OutQuad: return Out(t, 2);
                 case Ease.InCubic: return In(t, 3); case Ease.OutCubic: return Out(t, 3); case Ease.InOutCubic: return InOut(t, 3);
-                case Ease.InQuart: return In(t, 4); case Ease.OutQuart: return Out(t, 4); case Ease.InOutQuart: return InOut(t, 4);
-                case Ease.InQuint: return In(t, 5); case Ease.OutQuint: return Out(t, 5); case Ease.InOutQuint: return InOut(t, 5);
-                case Ease.InExpo: return Pow(2f, 10f * t - 10f);
+                case Ease.InQuart: return In(t, 4); case Ease.OutQuart: return Out(t, 4);
+                case Ease.InQuint: return In(t, 5); case Ease.OutQuint: return Out(t, 5);
                 case Ease.OutExpo: return 1f - Pow(2f, -10f * t);
-                case Ease.InOutExpo: return t < 0.5f ? Pow(2f, 20f * t - 10f) / 2f : (2f - Pow(2f, -20f * t + 10f)) / 2f;
-                case Ease.InCirc: return 1f - (float)Math.Sqrt(1f - t * t);
-                case Ease.OutCirc: return (float)Math.Sqrt(1f - (t - 1f) * (t - 1f));
-                case Ease.InOutCirc:
-                    return t < 0.5f ? (1f - (float)Math.Sqrt(1f - 4f * t * t)) / 2f
-                                    : ((float)Math.Sqrt(1f - Pow(-2f * t + 2f, 2f)) + 1f) / 2f;
-                case Ease.InElastic: return -Pow(2f, 10f * t - 10f) * (float)Math.Sin((t * 10f - 10.75f) * c4);
-                case Ease.OutElastic: return Pow(2f, -10f * t) * (float)Math.Sin((t * 10f - 0.75f) * c4) + 1f;
-                case Ease.InOutElastic:
-                    return t < 0.5f ? -(Pow(2f, 20f * t - 10f) * (float)Math.Sin((20f * t - 11.125f) * c5)) / 2f
-                                    : Pow(2f, -20f * t + 10f) * (float)Math.Sin((20f * t - 11.125f) * c5) / 2f + 1f;
-                case Ease.InBack: return c3 * t * t * t - c1 * t * t;
-                case Ease.OutBack: return 1f + c3 * Pow(t - 1f, 3f) + c1 * Pow(t - 1f, 2f);
-                case Ease.InOutBack:
-                    return t < 0.5f ? Pow(2f * t, 2f) * ((c2 + 1f) * 2f * t - c2) / 2f
-                                    : (Pow(2f * t - 2f, 2f) * ((c2 + 1f) * (t * 2f - 2f) + c2) + 2f) / 2f;
-                case Ease.InBounce: return 1f - OutBounce(1f - t);
-                case Ease.OutBounce: return OutBounce(t);
-                case Ease.InOutBounce: return t < 0.5f ? (1f - OutBounce(1f - 2f * t)) / 2f : (1f + OutBounce(2f * t - 1f)) / 2f;
                 default: return t;
             }
         }
