@@ -60,12 +60,11 @@ namespace Steamworks
             catch (Exception e) { UnityEngine.Debug.LogError(e.ToString()); }
         }
 
-        internal static void ClearQueue() { queue.Clear(); Waiting.Clear(); }
-        internal static void Reset() { ClearQueue(); Callbacks.Clear(); }
+        internal static void Reset() { queue.Clear(); Waiting.Clear(); Callbacks.Clear(); }
     }
 
     /// <summary>Receives the result of one API call at a time; Set replaces (cancels) the call it waited for.</summary>
-    public sealed class CallResult<T> : ICallResultSink, IDisposable
+    public sealed class CallResult<T> : ICallResultSink
     {
         public delegate void APIDispatchDelegate(T param, bool bIOFailure);
 
@@ -84,15 +83,11 @@ namespace Steamworks
             Dispatch.Waiting[call] = this;
         }
 
-        public bool IsActive() => call != 0;
-
         public void Cancel()
         {
             if (call != 0 && Dispatch.Waiting.TryGetValue(call, out var s) && s == this) Dispatch.Waiting.Remove(call);
             call = 0;
         }
-
-        public void Dispose() => Cancel();
 
         void ICallResultSink.Deliver(ulong c, object data, bool ioFailure)
         {
@@ -104,7 +99,7 @@ namespace Steamworks
     }
 
     /// <summary>Receives every posted payload of type T while registered.</summary>
-    public sealed class Callback<T> : ICallbackSink, IDisposable
+    public sealed class Callback<T> : ICallbackSink
     {
         public delegate void DispatchDelegate(T param);
 
@@ -120,9 +115,6 @@ namespace Steamworks
             handler = func;
             if (!Dispatch.Callbacks.Contains(this)) Dispatch.Callbacks.Add(this);
         }
-
-        public void Unregister() => Dispatch.Callbacks.Remove(this);
-        public void Dispose() => Unregister();
 
         void ICallbackSink.Deliver(object data) => handler?.Invoke((T)data);
     }

@@ -49,15 +49,6 @@ namespace Steamworks
         {
             if (SteamStandIn.Active) Dispatch.Run();
         }
-
-        /// <summary>Drops undelivered results and the client's stats cache; the "servers" keep their data.</summary>
-        public static void Shutdown()
-        {
-            if (!initialized) return;
-            initialized = false;
-            Dispatch.ClearQueue();
-            SteamUserStats.ClientShutdown();
-        }
     }
 
     public static class SteamUtils

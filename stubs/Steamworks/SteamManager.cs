@@ -32,12 +32,4 @@ public class SteamManager : MonoBehaviour
     {
         if (Initialized && instance == this) SteamAPI.RunCallbacks();
     }
-
-    void OnDestroy()
-    {
-        if (instance != this) return;
-        instance = null;
-        if (Initialized) SteamAPI.Shutdown();
-        Initialized = false;
-    }
 }
