@@ -10,16 +10,16 @@ namespace Steamworks
     {
         sealed class Item
         {
-            public ulong Id; public AppId_t App; public EWorkshopFileType Type; public CSteamID Owner;
-            public string Title = "", Description = "", Language = "english", Metadata = "", Content, Preview, ChangeNote = "";
+            public ulong Id; public AppId_t App; public CSteamID Owner;
+            public string Title = "", Description = "", Metadata = "", Content;
             public ERemoteStoragePublishedFileVisibility Visibility = ERemoteStoragePublishedFileVisibility.k_ERemoteStoragePublishedFileVisibilityPrivate;
             public List<string> Tags = new List<string>();
-            public uint Created, Updated;
+            public uint Updated;
         }
 
         sealed class Update
         {
-            public Item Item; public string Title, Description, Language, Metadata, Content, Preview;
+            public Item Item; public string Title, Description, Metadata, Content, Preview;
             public ERemoteStoragePublishedFileVisibility? Visibility; public List<string> Tags;
         }
 
@@ -58,8 +58,7 @@ namespace Steamworks
             var result = new CreateItemResult_t { m_eResult = EResult.k_EResultInvalidParam };
             if (nConsumerAppId.m_AppId == SteamStandIn.AppId)
             {
-                var it = new Item { Id = nextItem++, App = nConsumerAppId, Type = eFileType, Owner = SteamStandIn.LocalUser, Created = SteamStandIn.Now };
-                it.Updated = it.Created;
+                var it = new Item { Id = nextItem++, App = nConsumerAppId, Owner = SteamStandIn.LocalUser, Updated = SteamStandIn.Now };
                 items[it.Id] = it;
                 subscribed.Add(it.Id);
                 result.m_eResult = EResult.k_EResultOK;
@@ -87,7 +86,7 @@ namespace Steamworks
 
         public static bool SetItemTitle(UGCUpdateHandle_t handle, string pchTitle) => Change(handle, pchTitle, 128, u => u.Title = pchTitle);
         public static bool SetItemDescription(UGCUpdateHandle_t handle, string pchDescription) => Change(handle, pchDescription, 8000, u => u.Description = pchDescription);
-        public static bool SetItemUpdateLanguage(UGCUpdateHandle_t handle, string pchLanguage) => Change(handle, pchLanguage, 64, u => u.Language = pchLanguage);
+        public static bool SetItemUpdateLanguage(UGCUpdateHandle_t handle, string pchLanguage) => Change(handle, pchLanguage, 64, u => { });
         public static bool SetItemMetadata(UGCUpdateHandle_t handle, string pchMetaData) => Change(handle, pchMetaData, 5000, u => u.Metadata = pchMetaData);
         public static bool SetItemContent(UGCUpdateHandle_t handle, string pszContentFolder) => Change(handle, pszContentFolder, 1024, u => u.Content = pszContentFolder);
         public static bool SetItemPreview(UGCUpdateHandle_t handle, string pszPreviewFile) => Change(handle, pszPreviewFile, 1024, u => u.Preview = pszPreviewFile);
@@ -115,31 +114,20 @@ namespace Steamworks
             if (u == null) return SteamAPICall_t.Invalid;
             updates.Remove(handle.m_UGCUpdateHandle);
             var it = u.Item;
-            var result = new SubmitItemUpdateResult_t { m_nPublishedFileId = new PublishedFileId_t(it.Id), m_eResult = EResult.k_EResultOK };
+            var result = new SubmitItemUpdateResult_t { m_eResult = EResult.k_EResultOK };
             if (!items.ContainsKey(it.Id) || (u.Content != null && !Directory.Exists(u.Content)) || (u.Preview != null && !File.Exists(u.Preview)))
                 result.m_eResult = EResult.k_EResultFileNotFound;
             else
             {
-                it.Title = u.Title ?? it.Title; it.Description = u.Description ?? it.Description; it.Language = u.Language ?? it.Language;
-                it.Metadata = u.Metadata ?? it.Metadata; it.Content = u.Content ?? it.Content; it.Preview = u.Preview ?? it.Preview;
-                it.Visibility = u.Visibility ?? it.Visibility; it.Tags = u.Tags ?? it.Tags; it.ChangeNote = pchChangeNote ?? "";
+                it.Title = u.Title ?? it.Title; it.Description = u.Description ?? it.Description;
+                it.Metadata = u.Metadata ?? it.Metadata; it.Content = u.Content ?? it.Content;
+                it.Visibility = u.Visibility ?? it.Visibility; it.Tags = u.Tags ?? it.Tags;
                 it.Updated = SteamStandIn.Now;
             }
             return Dispatch.Call(result);
         }
 
         // ---- subscriptions and state ----
-
-        public static SteamAPICall_t SubscribeItem(PublishedFileId_t nPublishedFileID)
-        {
-            if (!SteamStandIn.Active) return SteamAPICall_t.Invalid;
-            var it = Find(nPublishedFileID);
-            if (it != null) subscribed.Add(it.Id);
-            return Dispatch.Call(new RemoteStorageSubscribePublishedFileResult_t
-            {
-                m_eResult = it != null ? EResult.k_EResultOK : EResult.k_EResultFileNotFound, m_nPublishedFileId = nPublishedFileID,
-            });
-        }
 
         public static uint GetNumSubscribedItems() => SteamStandIn.Active ? (uint)subscribed.Count : 0;
 
@@ -211,21 +199,15 @@ namespace Steamworks
             q.Results = q.Ids.Select(Details).ToArray();
             q.Metas = q.Ids.Select(id => items.TryGetValue(id, out var it) ? it.Metadata : "").ToArray();
             uint n = (uint)q.Results.Length;
-            return Dispatch.Call(new SteamUGCQueryCompleted_t { m_handle = handle, m_eResult = EResult.k_EResultOK, m_unNumResultsReturned = n, m_unTotalMatchingResults = n });
+            return Dispatch.Call(new SteamUGCQueryCompleted_t { m_eResult = EResult.k_EResultOK, m_unNumResultsReturned = n });
         }
 
         static SteamUGCDetails_t Details(ulong id)
         {
-            var d = new SteamUGCDetails_t { m_nPublishedFileId = new PublishedFileId_t(id), m_eResult = EResult.k_EResultFileNotFound, m_rgchTitle = "", m_rgchDescription = "", m_rgchTags = "", m_pchFileName = "" };
+            var d = new SteamUGCDetails_t { m_nPublishedFileId = new PublishedFileId_t(id), m_rgchTitle = "", m_rgchDescription = "", m_rgchTags = "" };
             if (!items.TryGetValue(id, out var it)) return d;
-            d.m_eResult = EResult.k_EResultOK;
-            d.m_eFileType = it.Type; d.m_nCreatorAppID = it.App; d.m_nConsumerAppID = it.App;
-            d.m_rgchTitle = it.Title; d.m_rgchDescription = it.Description; d.m_ulSteamIDOwner = it.Owner.m_SteamID;
-            d.m_rtimeCreated = it.Created; d.m_rtimeUpdated = it.Updated; d.m_eVisibility = it.Visibility;
+            d.m_rgchTitle = it.Title; d.m_rgchDescription = it.Description; d.m_eVisibility = it.Visibility;
             d.m_rgchTags = string.Join(",", it.Tags);
-            d.m_pchFileName = it.Preview == null ? "" : Path.GetFileName(it.Preview);
-            d.m_nFileSize = it.Content == null ? 0 : (int)Math.Min(int.MaxValue, FolderSize(it.Content));
-            d.m_nPreviewFileSize = it.Preview != null && File.Exists(it.Preview) ? (int)Math.Min(int.MaxValue, new FileInfo(it.Preview).Length) : 0;
             return d;
         }
 

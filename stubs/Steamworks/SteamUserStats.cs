@@ -8,25 +8,20 @@ namespace Steamworks
     public static class SteamUserStats
     {
         // ---- stats and achievements ----
-        // There is no partner-site schema: any name is a stat or achievement; a stat's type is fixed by its first SetStat.
+        // There is no partner-site schema: any name is a stat or achievement; stats are set as int only.
         static readonly Dictionary<string, int> intStats = new Dictionary<string, int>();
-        static readonly Dictionary<string, float> floatStats = new Dictionary<string, float>();
         static readonly HashSet<string> achieved = new HashSet<string>();
         static readonly List<string> unlockedSinceStore = new List<string>();
         // Global stats: the sum of every value SetStat sent, added when StoreStats sends them.
         static readonly Dictionary<string, long> globalInt = new Dictionary<string, long>(), pendingInt = new Dictionary<string, long>();
-        static readonly Dictionary<string, double> globalFloat = new Dictionary<string, double>(), pendingFloat = new Dictionary<string, double>();
         // What the last RequestGlobalStats brought back (null until one arrived).
         static Dictionary<string, long> seenGlobalInt;
-        static Dictionary<string, double> seenGlobalFloat;
         static bool statsLoaded;   // set when UserStatsReceived_t is delivered, as the client has the user's stats only then
-
-        internal static void ClientShutdown() { statsLoaded = false; seenGlobalInt = null; seenGlobalFloat = null; pendingInt.Clear(); pendingFloat.Clear(); unlockedSinceStore.Clear(); }
 
         internal static void ResetServer()
         {
-            ClientShutdown();
-            intStats.Clear(); floatStats.Clear(); achieved.Clear(); globalInt.Clear(); globalFloat.Clear();
+            statsLoaded = false; seenGlobalInt = null; pendingInt.Clear(); unlockedSinceStore.Clear();
+            intStats.Clear(); achieved.Clear(); globalInt.Clear();
             boards.Clear(); downloads.Clear(); downloadDetails.Clear(); nextEntries = 1; uploadOrder = 0;
         }
 
@@ -35,7 +30,7 @@ namespace Steamworks
         public static bool RequestCurrentStats()
         {
             if (!SteamStandIn.Active) return false;
-            Dispatch.Post(new UserStatsReceived_t { m_nGameID = SteamStandIn.GameId, m_eResult = EResult.k_EResultOK, m_steamIDUser = SteamStandIn.LocalUser },
+            Dispatch.Post(new UserStatsReceived_t { m_nGameID = SteamStandIn.GameId, m_eResult = EResult.k_EResultOK },
                 () => statsLoaded = true);
             return true;
         }
@@ -44,13 +39,13 @@ namespace Steamworks
         {
             if (!SteamStandIn.Active || nHistoryDays < 0 || nHistoryDays > 60) return SteamAPICall_t.Invalid;
             return Dispatch.Call(new GlobalStatsReceived_t { m_nGameID = SteamStandIn.GameId, m_eResult = EResult.k_EResultOK },
-                () => { seenGlobalInt = new Dictionary<string, long>(globalInt); seenGlobalFloat = new Dictionary<string, double>(globalFloat); });
+                () => seenGlobalInt = new Dictionary<string, long>(globalInt));
         }
 
         public static bool GetStat(string pchName, out int pData)
         {
             pData = 0;
-            if (!Ready || pchName == null || floatStats.ContainsKey(pchName)) return false;
+            if (!Ready || pchName == null) return false;
             intStats.TryGetValue(pchName, out pData);
             return true;
         }
@@ -58,31 +53,21 @@ namespace Steamworks
         public static bool GetStat(string pchName, out float pData)
         {
             pData = 0;
-            if (!Ready || pchName == null || intStats.ContainsKey(pchName)) return false;
-            floatStats.TryGetValue(pchName, out pData);
-            return true;
+            return Ready && pchName != null && !intStats.ContainsKey(pchName);
         }
 
         public static bool SetStat(string pchName, int nData)
         {
-            if (!Ready || pchName == null || floatStats.ContainsKey(pchName)) return false;
+            if (!Ready || pchName == null) return false;
             intStats[pchName] = nData;
             pendingInt[pchName] = (pendingInt.TryGetValue(pchName, out long p) ? p : 0) + nData;
-            return true;
-        }
-
-        public static bool SetStat(string pchName, float fData)
-        {
-            if (!Ready || pchName == null || intStats.ContainsKey(pchName)) return false;
-            floatStats[pchName] = fData;
-            pendingFloat[pchName] = (pendingFloat.TryGetValue(pchName, out double p) ? p : 0) + fData;
             return true;
         }
 
         public static bool GetGlobalStat(string pchStatName, out long pData)
         {
             pData = 0;
-            if (!SteamStandIn.Active || seenGlobalInt == null || pchStatName == null || seenGlobalFloat.ContainsKey(pchStatName)) return false;
+            if (!SteamStandIn.Active || seenGlobalInt == null || pchStatName == null) return false;
             seenGlobalInt.TryGetValue(pchStatName, out pData);
             return true;
         }
@@ -90,9 +75,7 @@ namespace Steamworks
         public static bool GetGlobalStat(string pchStatName, out double pData)
         {
             pData = 0;
-            if (!SteamStandIn.Active || seenGlobalFloat == null || pchStatName == null || seenGlobalInt.ContainsKey(pchStatName)) return false;
-            seenGlobalFloat.TryGetValue(pchStatName, out pData);
-            return true;
+            return SteamStandIn.Active && seenGlobalInt != null && pchStatName != null && !seenGlobalInt.ContainsKey(pchStatName);
         }
 
         public static bool GetAchievement(string pchName, out bool pbAchieved)
@@ -127,8 +110,7 @@ namespace Steamworks
         {
             if (!Ready) return false;
             foreach (var kv in pendingInt) globalInt[kv.Key] = (globalInt.TryGetValue(kv.Key, out long g) ? g : 0) + kv.Value;
-            foreach (var kv in pendingFloat) globalFloat[kv.Key] = (globalFloat.TryGetValue(kv.Key, out double g) ? g : 0) + kv.Value;
-            pendingInt.Clear(); pendingFloat.Clear();
+            pendingInt.Clear();
             Dispatch.Post(new UserStatsStored_t { m_nGameID = SteamStandIn.GameId, m_eResult = EResult.k_EResultOK });
             foreach (var name in unlockedSinceStore)
                 Dispatch.Post(new UserAchievementStored_t { m_nGameID = SteamStandIn.GameId, m_rgchAchievementName = name });
@@ -140,7 +122,7 @@ namespace Steamworks
         public static bool ResetAllStats(bool bAchievementsToo)
         {
             if (!SteamStandIn.Active) return false;
-            intStats.Clear(); floatStats.Clear(); pendingInt.Clear(); pendingFloat.Clear();
+            intStats.Clear(); pendingInt.Clear();
             if (bAchievementsToo) { achieved.Clear(); unlockedSinceStore.Clear(); }
             return true;
         }
@@ -176,39 +158,25 @@ namespace Steamworks
             return Dispatch.Call(result);
         }
 
-        /// <summary>Global: ranks nRangeStart..nRangeEnd (1-based). GlobalAroundUser: offsets around the local user's rank. Friends: the local user.</summary>
+        /// <summary>Global (the one request made): ranks nRangeStart..nRangeEnd (1-based).</summary>
         public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardDataRequest eLeaderboardDataRequest, int nRangeStart, int nRangeEnd)
         {
             Board b = SteamStandIn.Active ? BoardOf(hSteamLeaderboard) : null;
             if (b == null) return SteamAPICall_t.Invalid;
             var ranked = Ranked(b);
-            int me = ranked.FindIndex(r => r.User == SteamStandIn.LocalUser) + 1;   // 0 if absent
-            int from, to;
-            switch (eLeaderboardDataRequest)
-            {
-                case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal: from = Math.Max(1, nRangeStart); to = nRangeEnd; break;
-                case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser:
-                    if (me == 0) { from = 1; to = 0; } else { from = Math.Max(1, me + nRangeStart); to = me + nRangeEnd; }
-                    break;
-                case ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends: from = to = me; if (me == 0) from = 1; break;
-                default: from = 1; to = 0; break;
-            }
-            to = Math.Min(to, ranked.Count);
+            int from = Math.Max(1, nRangeStart), to = Math.Min(nRangeEnd, ranked.Count);
             var entries = new List<LeaderboardEntry_t>();
             var details = new List<int[]>();
             for (int rank = from; rank <= to; rank++)
             {
                 var r = ranked[rank - 1];
-                entries.Add(new LeaderboardEntry_t { m_steamIDUser = r.User, m_nGlobalRank = rank, m_nScore = r.Score, m_cDetails = r.Details.Length });
+                entries.Add(new LeaderboardEntry_t { m_steamIDUser = r.User, m_nScore = r.Score });
                 details.Add(r.Details);
             }
             ulong h = nextEntries++;
             downloads[h] = entries.ToArray();
             downloadDetails[h] = details.ToArray();
-            return Dispatch.Call(new LeaderboardScoresDownloaded_t
-            {
-                m_hSteamLeaderboard = hSteamLeaderboard, m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t(h), m_cEntryCount = entries.Count,
-            });
+            return Dispatch.Call(new LeaderboardScoresDownloaded_t { m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t(h) });
         }
 
         /// <summary>False for an unknown handle or an index past the end; copies up to cDetailsMax details.</summary>
@@ -223,31 +191,22 @@ namespace Steamworks
             return true;
         }
 
-        /// <summary>KeepBest keeps the higher of the stored and new score; ForceUpdate always replaces it.</summary>
+        /// <summary>KeepBest (the one method used) keeps the higher of the stored and new score.</summary>
         public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
         {
             Board b = SteamStandIn.Active ? BoardOf(hSteamLeaderboard) : null;
             if (b == null) return SteamAPICall_t.Invalid;
             var mine = b.Rows.Find(r => r.User == SteamStandIn.LocalUser);
-            int previousRank = mine == null ? 0 : Ranked(b).IndexOf(mine) + 1;
-            bool change = mine == null || eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate
-                          || (eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest && nScore > mine.Score);
-            bool scoreChanged = false;
-            if (change)
+            if (mine == null || nScore > mine.Score)
             {
                 if (mine == null) b.Rows.Add(mine = new Row { User = SteamStandIn.LocalUser });
-                scoreChanged = previousRank == 0 || mine.Score != nScore;
                 mine.Score = nScore;
                 mine.Order = uploadOrder++;
                 int n = pScoreDetails == null ? 0 : Math.Clamp(Math.Min(cScoreDetailsCount, pScoreDetails.Length), 0, 64);
                 mine.Details = new int[n];
                 if (n > 0) Array.Copy(pScoreDetails, mine.Details, n);
             }
-            return Dispatch.Call(new LeaderboardScoreUploaded_t
-            {
-                m_bSuccess = 1, m_hSteamLeaderboard = hSteamLeaderboard, m_nScore = nScore, m_bScoreChanged = (byte)(scoreChanged ? 1 : 0),
-                m_nGlobalRankNew = Ranked(b).IndexOf(mine) + 1, m_nGlobalRankPrevious = previousRank,
-            });
+            return Dispatch.Call(new LeaderboardScoreUploaded_t { m_nScore = nScore });
         }
     }
 }
