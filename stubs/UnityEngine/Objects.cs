@@ -33,23 +33,16 @@ namespace UnityEngine
             if (o == null) return;
             if (o is GameObject go) go.DestroyTree();
             else if (o is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; Engine.StopCoroutinesOf(c); }
-            else o.destroyed = true;
         }
 
-        public static void DontDestroyOnLoad(Object o)
+        public static void DontDestroyOnLoad(GameObject go)
         {
-            GameObject go = o as GameObject ?? (o as Component)?.gameObject;
             if (go == null) return;
             while (go.transform.parent != null) go = go.transform.parent.gameObject;
             go.MarkPersistent();
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            if (original is GameObject go) return go.Clone(null) as T;
-            if (original is Component c) return c.gameObject.Clone(null).GetComponent(c.GetType()) as T;
-            return (T)original.ShallowCopy();
-        }
+        public static GameObject Instantiate(GameObject original) => original.Clone();
     }
 
     public class GameObject : Object
@@ -95,7 +88,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type t) => components.FirstOrDefault(t.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -111,13 +103,13 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the named method on every script of this object, whatever its access, as the engine does.</summary>
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName)
         {
             foreach (Component c in components.ToList())
             {
                 MethodInfo m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (m == null) continue;
-                Engine.Safe(() => m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value }), c);
+                Engine.Safe(() => m.Invoke(c, null), c);
             }
         }
 
@@ -144,10 +136,10 @@ namespace UnityEngine
         }
 
         /// <summary>Copies the object, its children and its scripts' fields; references inside the copied tree point at the copy.</summary>
-        internal GameObject Clone(Transform parent)
+        internal GameObject Clone()
         {
             var map = new Dictionary<Object, Object>();
-            GameObject copy = CloneTree(parent, map);
+            GameObject copy = CloneTree(null, map);
             foreach (var pair in map)
             {
                 if (!(pair.Value is Component c) || c is Transform) continue;
@@ -189,7 +181,7 @@ namespace UnityEngine
         public Transform transform => owner.transform;
         public override string name { get => owner.name; set => owner.name = value; }
         internal void Attach(GameObject g) => owner = g;
-        internal virtual void ResetForClone(GameObject g) { owner = g; awoken = false; started = false; destroyed = false; }
+        internal void ResetForClone(GameObject g) { owner = g; awoken = false; started = false; destroyed = false; }
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
     }
