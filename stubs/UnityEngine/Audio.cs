@@ -74,11 +74,7 @@ namespace UnityEngine
             get => (float)position;
             set { if (clip != null) position = Math.Max(0, Math.Min(value, clip.length)); }
         }
-        public int timeSamples
-        {
-            get => clip == null ? 0 : (int)(position * clip.frequency);
-            set { if (clip != null) position = value / (double)clip.frequency; }
-        }
+        public int timeSamples => clip == null ? 0 : (int)(position * clip.frequency);
 
         /// <summary>Playing again restarts the clip; a stopped source starts from its time.</summary>
         public void Play()
