@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -184,7 +183,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; }
         public Scene(string name) { this.name = name; }
-        public bool IsValid() => !string.IsNullOrEmpty(name);
     }
 
     public static class SceneManager
@@ -199,7 +197,6 @@ namespace UnityEngine.SceneManagement
             Engine.pendingLoads.Add(op);
             return op;
         }
-        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
     }
 }
 
@@ -211,6 +208,5 @@ namespace UnityEngine
         internal int requestedAt;
         public bool allowSceneActivation = true;
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f;
     }
 }
