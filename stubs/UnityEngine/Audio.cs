@@ -41,7 +41,7 @@ namespace UnityEngine
                         return clip;
                     }
                 }
-                throw new InvalidDataException("not a WAV file");
+                throw new InvalidDataException("not an OGG Vorbis file");
             }
             catch (Exception e)
             {
