@@ -2,8 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Pulses the arena's walls to the beat as AutomaticPlayer.AnimatePulse does, relative to their
-/// resting scale; nothing pulses while isTweening.
+/// Pulses the arena's walls (and the player, Player.Model) to the beat as
+/// AutomaticPlayer.AnimatePulse does, relative to their resting scale; nothing pulses while
+/// isTweening.
 /// </summary>
 public class WallPulsing : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using System.Collections;
 using Controller;
 using DG.Tweening;
 using UnityEngine;
@@ -9,26 +8,21 @@ namespace Player
     /// <summary>
     /// The player at the centre of each screen (Screen_C.obj_player). In the game a shot works as
     /// AutomaticPlayer's; in the menu and the custom levels screen it works their arrows and
-    /// buttons; after a loss it picks one of the two arrows ("Again" or "Menu").
+    /// buttons; after a loss it picks one of the two arrows ("Again" or "Menu"). In the game it
+    /// pulses to the beat as the walls do.
     /// </summary>
-    public class Model : MonoBehaviour
+    public class Model : WallPulsing
     {
         private const float SHOT_DISTANCE = 32f;
         private const float KNOCKBACK_OFFSET = 1.25f;
         private const float BOUNCE_OFFSET = 3.5f;
-        private float firstPulseFactor = 0.9f;
-        private float secondPulseFactor = 1.08f;
-        private float thirdPulseFactor = 1f;
 
         private Vector3 initialPosition;
-        private Vector3 baseScale;
         private Tweener knockbackTween;
-        private Coroutine crtPulse;
 
-        private void Start()
+        protected override void Start()
         {
             initialPosition = transform.position;
-            baseScale = transform.localScale;
 
             if (SceneManager.GetActiveScene().name == "Game Screen")
             {
@@ -250,43 +244,6 @@ namespace Player
             knockbackTween = transform.DOMove(endPos, 0.075f)
                 .SetLoops(2, LoopType.Yoyo)
                     .SetEase(Ease.OutExpo);
-        }
-
-        public void StopPulsing()
-        {
-            if (crtPulse != null)
-            {
-                StopCoroutine(crtPulse);
-                crtPulse = null;
-                transform.localScale = baseScale;
-            }
-        }
-
-        public void ResumePulsing()
-        {
-            if (crtPulse == null)
-            {
-                crtPulse = StartCoroutine(AnimatePulse());
-            }
-        }
-
-        private IEnumerator AnimatePulse()
-        {
-            // One cycle takes 0.4 s: 0.9, then 1.08, then 1.0 times the resting scale.
-            while (true)
-            {
-                yield return new WaitForSeconds(0.05f);
-                SetPulseScale(firstPulseFactor);
-                yield return new WaitForSeconds(0.2f);
-                SetPulseScale(secondPulseFactor);
-                yield return new WaitForSeconds(0.15f);
-                SetPulseScale(thirdPulseFactor);
-            }
-        }
-
-        private void SetPulseScale(float factor)
-        {
-            transform.localScale = new Vector3(baseScale.x * factor, baseScale.y * factor, baseScale.z);
         }
 
         public void Fade(float alpha)
