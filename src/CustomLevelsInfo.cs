@@ -55,7 +55,11 @@ public class CustomLevelsInfo : MonoBehaviour
       pathLevels = Path.Combine(baseVersionPath,"levels");
 
       Debug.Log(pathLevels);
-      // Directory.GetFiles throws if the levels folder does not exist.
+      // A levels folder that does not exist yet holds no levels.
+      if (!Directory.Exists(pathLevels))
+      {
+        return;
+      }
       foreach (string sFile in Directory.GetFiles(pathLevels,"*.json"))
       {
         Debug.Log(sFile);
@@ -69,8 +73,7 @@ public class CustomLevelsInfo : MonoBehaviour
 
   IEnumerator WaitForSongLoading()
   {
-    // The path is joined with a backslash here, unlike Path.Combine above.
-    WWW audioLoader = new WWW("file:///" + pathLevels + "\\song.ogg");
+    WWW audioLoader = new WWW("file:///" + Path.Combine(pathLevels, "song.ogg"));
 
     while(!audioLoader.isDone)
     {
@@ -86,7 +89,7 @@ public class CustomLevelsInfo : MonoBehaviour
 
   IEnumerator WaitForMP3SongLoading()
   {
-    WWW audioLoader = new WWW("file:///" + pathLevels + "\\song.mp3");
+    WWW audioLoader = new WWW("file:///" + Path.Combine(pathLevels, "song.mp3"));
 
     while(!audioLoader.isDone)
     {

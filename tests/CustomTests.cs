@@ -119,6 +119,12 @@ public class CustomTests
     [Fact]
     public void TheStripHoldsTwentyLevelsBetweenTheEditorAndTheGuideOpensItsLink()
     {
+        var empty = Play.AtMenu();
+        empty.Open(7, "Custom Levels Screen");
+        empty.Run(0.3f);
+        Assert.Contains("text Level Name: tutorial", empty.Screen);
+        Assert.DoesNotContain("Right Arrow", empty.Screen);
+
         var play = AtCustom(dir =>
         {
             for (int i = 1; i <= 21; i++) File.WriteAllText(Path.Combine(dir, "level " + i.ToString("00") + ".json"), "{}");

@@ -75,11 +75,11 @@ public sealed class Play
         return play;
     }
 
-    /// <summary>The levels folder as CustomLevelsInfo.LoadLevels builds it, created (the custom screen needs it).</summary>
+    /// <summary>The levels folder as CustomLevelsInfo.LoadLevels builds it, created.</summary>
     public static string LevelsFolder()
     {
         var info = new GameObject("Levels Folder").AddComponent<CustomLevelsInfo>();
-        try { info.StartLoadingLevels(); } catch (DirectoryNotFoundException) { }
+        info.StartLoadingLevels();
         var path = (string)typeof(CustomLevelsInfo).GetField("pathLevels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(info);
         UnityEngine.Object.Destroy(info.gameObject);
         Directory.CreateDirectory(path);
