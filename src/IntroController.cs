@@ -47,7 +47,8 @@ public class IntroController : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		if(Input.GetKeyDown(KeyCode.P)) {
+		// P deletes the save only in development builds, never in a player's game.
+		if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.P)) {
 			SaveLoad.Instance.DeleteData();
 		}
 

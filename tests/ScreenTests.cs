@@ -40,19 +40,17 @@ public class ScreenTests
     static readonly Action<GameData> Tallies = save => { save.maximumRetryTimesInARow = 5; save.badGuysKilled = 11; save.goodGuysSaved = 4; };
 
     [Fact]
-    public void AtTheIntroPDeletesTheSaveAndASecondKeyMovesOn()
+    public void AtTheIntroPKeepsThePlayersSaveAndASecondKeyMovesOn()
     {
         string data = SavedData();
         var play = new Play(data: data);
         play.WaitForScene("Intro Screen");
         play.Key(KeyCode.P, 0.5f);
         Assert.Equal("Intro Screen", play.Scene);
-        Assert.False(File.Exists(Path.Combine(data, "savedata.json")));
-        Assert.True(SaveLoad.Instance.gameData.needsTutorialAtBeginning);
+        Assert.True(File.Exists(Path.Combine(data, "savedata.json")));
         play.Key(KeyCode.Space, 0.1f);
         Assert.Equal("Title Screen", play.Scene);
-        play.ToTitleAndPress("Game Screen");
-        Assert.Equal(1, Overlord.Instance.tutorialPhase);
+        play.ToTitleAndPress("Menu Screen");
     }
 
     [Fact]

@@ -62,6 +62,8 @@ namespace UnityEngine
         public static void Log(object message) => Engine.Output(Stamp(message));
         public static void LogWarning(object message) => Engine.Output(Stamp("WARNING " + message));
         public static void LogError(object message) => Engine.Output(Stamp("ERROR " + message));
+        // The host runs a release player, never a development build.
+        public static bool isDebugBuild => false;
     }
 
     public enum RuntimePlatform { OSXPlayer, Android, LinuxPlayer }
