@@ -361,10 +361,11 @@ public class SteamStatsAchievements : MonoBehaviour
             {
                 if (TempStats.isGlobal)
                 {
-                    // currentLongValue holds the global total read from Steam. Steam is sent only
-                    // this call's modification, not that total.
+                    // currentLongValue holds the global total read from Steam. Steam is sent this
+                    // user's own running value, which it sums into the global total.
                     TempStats.currentLongValue += modification;
-                    SteamUserStats.SetStat(TempStats.ID, modification);
+                    SteamUserStats.GetStat(TempStats.ID, out int userValue);
+                    SteamUserStats.SetStat(TempStats.ID, userValue + modification);
                 }
                 else
                 {

@@ -29,6 +29,8 @@ public class LevelTests
         var play = Play.AtMenu();
         play.Open(2, "Game Screen");
         play.RunUntil(() => Game_C.Instance.currentStreak == 7, 30, play.ShootEnemies);
+        Assert.True(Steamworks.SteamUserStats.GetStat("ST_GLOBAL_INT_TOTAL_BAD_GUYS", out int killed));
+        Assert.Equal(7, killed);
         play.RunUntil(() => Game_C.Instance.hasLost, 20);
         play.Run(1.5f);
         string screen = play.Screen;

@@ -12,7 +12,7 @@ namespace Steamworks
         static readonly Dictionary<string, int> intStats = new Dictionary<string, int>();
         static readonly HashSet<string> achieved = new HashSet<string>();
         static readonly List<string> unlockedSinceStore = new List<string>();
-        // Global stats: the sum of every value SetStat sent, added when StoreStats sends them.
+        // Global stats: the sum of every user's value (here the one user's), its changes added when StoreStats sends them.
         static readonly Dictionary<string, long> globalInt = new Dictionary<string, long>(), pendingInt = new Dictionary<string, long>();
         // What the last RequestGlobalStats brought back (null until one arrived).
         static Dictionary<string, long> seenGlobalInt;
@@ -59,8 +59,9 @@ namespace Steamworks
         public static bool SetStat(string pchName, int nData)
         {
             if (!Ready || pchName == null) return false;
+            intStats.TryGetValue(pchName, out int old);
             intStats[pchName] = nData;
-            pendingInt[pchName] = (pendingInt.TryGetValue(pchName, out long p) ? p : 0) + nData;
+            pendingInt[pchName] = (pendingInt.TryGetValue(pchName, out long p) ? p : 0) + nData - old;
             return true;
         }
 
