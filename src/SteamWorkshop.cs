@@ -47,8 +47,8 @@ public class SteamWorkshop : MonoBehaviour
 
     void Start()
     {
-        // gameID must be set in OnEnable first, because AppID() is read from it here.
-        SteamUGC.CreateItem(gameID.AppID(), EWorkshopFileType.k_EWorkshopFileTypeCommunity);
+        // OnEnable sets gameID and the call result only while Steam runs; without it no item is asked for.
+        itemCreatedResult?.Set(SteamUGC.CreateItem(gameID.AppID(), EWorkshopFileType.k_EWorkshopFileTypeCommunity));
     }
 
     void Update()
