@@ -202,6 +202,14 @@ public class CustomTests
     [Fact]
     public void TheRecorderWritesPushesPatternsAndEffectsAndEscapeThrowsItAway()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { RecordAndThrowAway(); }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    static void RecordAndThrowAway()
+    {
         var play = AtCustom(dir => { });
         string screen = play.Screen;
         Assert.DoesNotContain("Right Arrow", screen);

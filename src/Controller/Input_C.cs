@@ -1,4 +1,5 @@
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 using Controller;
 using DG.Tweening;
@@ -437,7 +438,7 @@ namespace Controller
 		float spawnOffsetFactor = 20f;
 		// Spawn time is stamped 20/50 = 0.4 s before the key press, so an enemy spawned at that
 		// time reaches the player on the beat; at songPosition 12.34 this writes "11.94".
-		string spawnTime = (Game_C.Instance.songPosition - (spawnOffsetFactor / velocidadAutolevel)).ToString("0.00");
+		string spawnTime = (Game_C.Instance.songPosition - (spawnOffsetFactor / velocidadAutolevel)).ToString("0.00", CultureInfo.InvariantCulture);
 		// Pattern keys count up from the value this field holds when recording starts; each Space
 		// press opens the next one.
 		currentPatternRecorded ++;
@@ -473,7 +474,7 @@ namespace Controller
 		{
 			// The divisor 50 matches velocidadAutolevel, so enemy lines use the same 0.4 s lead as
 			// pattern markers.
-			string spawnTime = (Game_C.Instance.songPosition - (spawnOffsetFactor / 50)).ToString("0.00");
+			string spawnTime = (Game_C.Instance.songPosition - (spawnOffsetFactor / 50)).ToString("0.00", CultureInfo.InvariantCulture);
 			switch (dir)
 			{
 			case Enums.Direction.Left :
@@ -521,7 +522,7 @@ namespace Controller
 		PatternSpawner spawner = Game_C.Instance.pattern_spawner;
 		string path = Overlord.Instance.customEditorPath;
 		// Toggle events use the raw song position with no lead, unlike enemy and pattern entries.
-		string spawnTime = Game_C.Instance.songPosition.ToString("0.00");
+		string spawnTime = Game_C.Instance.songPosition.ToString("0.00", CultureInfo.InvariantCulture);
 		string state = System.String.Empty;
 
 		// The logged value is the state after the toggle: 1 when switching on, 0 when switching
@@ -550,7 +551,7 @@ namespace Controller
 	{
 		PatternSpawner spawner = Game_C.Instance.pattern_spawner;
 		string path = Overlord.Instance.customEditorPath;
-		string spawnTime = Game_C.Instance.songPosition.ToString("0.00");
+		string spawnTime = Game_C.Instance.songPosition.ToString("0.00", CultureInfo.InvariantCulture);
 		string state = System.String.Empty;
 
 		int value = spawner.CheckIfSplitBackgroundIsActive() ? 0 : 1;
@@ -577,7 +578,7 @@ namespace Controller
 	{
 		PatternSpawner spawner = Game_C.Instance.pattern_spawner;
 		string path = Overlord.Instance.customEditorPath;
-		string spawnTime = Game_C.Instance.songPosition.ToString("0.00");
+		string spawnTime = Game_C.Instance.songPosition.ToString("0.00", CultureInfo.InvariantCulture);
 		string state = System.String.Empty;
 
 		int value = spawner.CheckIfWallRotationIsActive() ? 0 : 1;
@@ -608,7 +609,7 @@ namespace Controller
 	{
 		PatternSpawner spawner = Game_C.Instance.pattern_spawner;
 		string path = Overlord.Instance.customEditorPath;
-		string spawnTime = Game_C.Instance.songPosition.ToString("0.00");
+		string spawnTime = Game_C.Instance.songPosition.ToString("0.00", CultureInfo.InvariantCulture);
 		string state = System.String.Empty;
 
 		int value = spawner.CheckIfWhiteAreaIsActive() ? 0 : 1;
