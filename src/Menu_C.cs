@@ -607,6 +607,8 @@ public static class NAudioPlayer {
         WaveStream waveStream = WaveFormatConversionStream.CreatePcmStream(mp3audio);
 
         WAV wav = new WAV(AudioMemStream(waveStream).ToArray());
+        waveStream.Dispose();
+        mp3audio.Dispose();
         Debug.Log(wav);
         // Created as one channel from only the left samples, so stereo input loses its right
         // channel.

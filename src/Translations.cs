@@ -153,14 +153,11 @@ public static class Translations {
 		return (langKey);
 	}
 
-	/// <summary>
-	/// Unlike the other lookups, this checks only SteamManager.Initialized, not the build target.
-	/// </summary>
 	public static string GetCurrentLanguage() {
 		string currentLang = "EN";
 
 		//Check if we're under Steam
-		if(SteamManager.Initialized) {
+		if(Overlord.Instance.target == TargetType.Steam && SteamManager.Initialized) {
 			bool hasLang = steamLanguageHash.TryGetValue(SteamApps.GetCurrentGameLanguage(), out currentLang);
 
 			if(!hasLang) {

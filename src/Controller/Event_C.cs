@@ -305,7 +305,7 @@ namespace Controller
             Vector3 newAngles = Vector3.zero;
             if (dir == Enums.Direction.Up || dir == Enums.Direction.Right)
             {
-                newAngles.z = -90;
+                newAngles.z = 0;
             }
             else
             {

@@ -296,10 +296,9 @@ namespace DalroRia.Steamworks.Workshop
                         currentItem.Title = ugcDetails.m_rgchTitle;
                         currentItem.Description = ugcDetails.m_rgchDescription;
                         currentItem.Visibility = ugcDetails.m_eVisibility;
-                        // Splitting an empty tag string gives one empty entry, so an item without
-                        // tags gets a single "" tag. This assumes Tags was already created by the
-                        // SteamWorkshopItem constructor.
-                        currentItem.Tags.AddRange(ugcDetails.m_rgchTags.Split(','));
+                        // Empty entries are dropped, so an item without tags gets no tag. This
+                        // assumes Tags was already created by the SteamWorkshopItem constructor.
+                        currentItem.Tags.AddRange(ugcDetails.m_rgchTags.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
                         currentItem.UgcDetails = ugcDetails;
 
                         itemResults.Add(currentItem);
