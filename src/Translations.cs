@@ -123,13 +123,13 @@ public static class Translations {
 	}
 
 	/// <summary>
-	/// Returns EN when Steam is not initialised or reports a language not in the map.
+	/// Returns EN when not under Steam or when Steam reports a language not in the map.
 	/// </summary>
 	public static string GetCurrentLanguageCodeFromSteam() {
 		string langCode = "EN";
 		bool hasKey = false;
 
-		if(SteamManager.Initialized) {
+		if(Overlord.Instance.target == TargetType.Steam && SteamManager.Initialized) {
 			hasKey = steamLanguageHash.TryGetValue(SteamApps.GetCurrentGameLanguage(), out langCode);
 		} else {
 			hasKey = false;
