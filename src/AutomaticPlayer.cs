@@ -53,12 +53,12 @@ public class AutomaticPlayer : MonoBehaviour
         // The ray starts half a unit down-left of the shooter and reaches 32 units, hitting only
         // the "Mover" layer; only the first collider is killed.
         Vector2 shootingOffsetedPosition = transform.GetPositionXY() - Vector2.one * 0.5f;
-        RaycastHit2D hum = Physics2D.Raycast(shootingOffsetedPosition, Helper.Direction_To_Vector2(dir), 32f, 1 << LayerMask.NameToLayer("Mover"));
+        RaycastHit2D hit = Physics2D.Raycast(shootingOffsetedPosition, Helper.Direction_To_Vector2(dir), 32f, 1 << LayerMask.NameToLayer("Mover"));
 
-        if (hum.collider != null)
+        if (hit.collider != null)
         {
-            InstantiateShotBouncePrefab(dir, hum.collider);
-            OnEnemyDestroyed(hum.collider.gameObject);
+            InstantiateShotBouncePrefab(dir, hit.collider);
+            OnEnemyDestroyed(hit.collider.gameObject);
         }
     }
     public void OnEnemyDestroyed (GameObject go_mover)

@@ -99,16 +99,16 @@ public static class TextDetails {
 
 		TextDetail title1 = new TextDetail("custom", "ES", 48, 48);
 
-		TextDetail lol = new TextDetail("fullscreen", "ES", 48, 48);
+		TextDetail fullscreen1 = new TextDetail("fullscreen", "ES", 48, 48);
 
-		TextDetail lol2 = new TextDetail("fullscreen", "IT", 48, 48);
+		TextDetail fullscreen2 = new TextDetail("fullscreen", "IT", 48, 48);
 
-		TextDetail lol3 = new TextDetail("fullscreen", "POL", 48, 48);
+		TextDetail fullscreen3 = new TextDetail("fullscreen", "POL", 48, 48);
 
-		TextDetail lol4 = new TextDetail("comingsoon", "ES", 48, 48);
+		TextDetail comingsoon1 = new TextDetail("comingsoon", "ES", 48, 48);
 
-		TextDetail sth1 = new TextDetail("fullscreen", "FR", 48, 48);
-		TextDetail sth2 = new TextDetail("fullscreen", "IT", 48, 48);
+		TextDetail fullscreen4 = new TextDetail("fullscreen", "FR", 48, 48);
+		TextDetail fullscreen5 = new TextDetail("fullscreen", "IT", 48, 48);
 
 		details.Add(level_clear);
 		details.Add(lvlclear1);
@@ -140,12 +140,12 @@ public static class TextDetails {
 		details.Add(loadscreen8);
 		details.Add(loadscreen9);
 		details.Add(title1);
-		details.Add(lol);
-		details.Add(lol2);
-		details.Add(lol3);
-		details.Add(lol4);
-		details.Add(sth1);
-		details.Add(sth2);
+		details.Add(fullscreen1);
+		details.Add(fullscreen2);
+		details.Add(fullscreen3);
+		details.Add(comingsoon1);
+		details.Add(fullscreen4);
+		details.Add(fullscreen5);
 	}
 
 	/// <summary>
