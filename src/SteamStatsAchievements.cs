@@ -301,9 +301,7 @@ public class SteamStatsAchievements : MonoBehaviour
         {
             if (!item.isGlobal)
             {
-                // Compares the underlying enum value, so this branch depends on StatType's member
-                // values.
-                if ((int)item.type == 0) // INT or AVG
+                if (item.type == StatType.INT) // INT or AVG
                 {
                     SteamUserStats.GetStat(item.ID, out int fetchedStat);
                     item.currentIntValue = fetchedStat;
@@ -325,7 +323,7 @@ public class SteamStatsAchievements : MonoBehaviour
         {
             if (item.isGlobal)
             {
-                if ((int)item.type == 0) // INT or AVG
+                if (item.type == StatType.INT) // INT or AVG
                 {
                     // Global totals are read with the 64-bit overloads, long here and double
                     // below.
@@ -356,8 +354,8 @@ public class SteamStatsAchievements : MonoBehaviour
 
         if (TempStats != null)
         {
-            // Only stats whose type has underlying value 0 are changed. Others are ignored.
-            if ((int)TempStats.type == 0) // INT or AVG
+            // Only INT stats are changed. Others are ignored.
+            if (TempStats.type == StatType.INT) // INT or AVG
             {
                 if (TempStats.isGlobal)
                 {

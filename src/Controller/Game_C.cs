@@ -338,7 +338,7 @@ namespace Controller
                 // Song position in seconds, taken from the sample cursor rather than from elapsed
                 // frame time. For example, 2,646,000 samples at 44,100 Hz gives 60 seconds. The
                 // multiply by 1f only forces float division.
-                songPosition = (float)compAudio.timeSamples / (compAudio.clip.frequency * 1f);
+                songPosition = compAudio.timeSamples / (compAudio.clip.frequency * 1f);
             }
 
             // Level 6 of the main game has no fixed end. When the clip stops it is replayed, the
